@@ -1,0 +1,9 @@
+namespace Utilities
+{
+    /// <summary>
+    /// Holds no members; nothing refers to it.
+    /// </summary>
+    public class Constants
+    {
+    }
+}
