@@ -206,7 +206,7 @@ namespace Game
 
         private IEnumerator Start()
         {
-            carSpriteRenderer.sprite = CarsManager.instance.CurrentCarSprite;
+            carSpriteRenderer.sprite = RankManager.instance.CurrentCarSprite;
 
             fuelVolume = maxFuelVolume = UpgradesManager.instance.FuelTankRate;
             // This overwrites the serialized value with the upgraded one, which OnFeverModeEnd

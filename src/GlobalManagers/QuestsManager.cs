@@ -33,7 +33,7 @@ namespace GlobalManagers
                     QuestSettings q = settings[i];
                     // The settings objects are shared with the quest assets, so this writes the
                     // state onto the assets themselves.
-                    q.QuestState = (i < CurrentQuestId ? QuestState.Completed : (i == CurrentQuestId ? QuestState.Active : QuestState.Upcoming));
+                    q.QuestState = (i < CurrentQuestId ? QuestState.Completed : (i == CurrentQuestId ? QuestState.Current : QuestState.Upcoming));
                     q.QuestNumber = i;
                 }
 

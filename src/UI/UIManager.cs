@@ -4,8 +4,6 @@ using Game.Tutorial;
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;
-using UI.MenuScreens;
-using UI.SkinsScreen;
 using Utilities;
 using UnityEngine;
 using UnityEngine.UI;
@@ -584,7 +582,7 @@ namespace UI
 
 		public void SetCurrentCarSprite()
 		{
-			logoCarImage.sprite = GlobalManagers.CarsManager.instance.CurrentCarSprite;
+			logoCarImage.sprite = GlobalManagers.RankManager.instance.CurrentCarSprite;
 		}
 
 		public void ShowOfflineEarningsPopup(int currencyAmount)

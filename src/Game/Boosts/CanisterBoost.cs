@@ -19,7 +19,7 @@ namespace Game.Boosts
 
             // FillTank goes through FuelVolume, so the result is clamped to the tank maximum.
             CarController.instance.FillTank();
-            HUDManager.instance.InstantiateFuelAddEffect();
+            HUDManager.instance.InstantiateFuelAddEffect(true, false);
         }
     }
 }

@@ -1,0 +1,8 @@
+namespace Utilities
+{
+    public enum ControlType
+    {
+        Joystick,
+        Buttons
+    }
+}

@@ -1,0 +1,9 @@
+namespace Utilities
+{
+    public enum QuestState
+    {
+        Completed,
+        Current,
+        Upcoming
+    }
+}

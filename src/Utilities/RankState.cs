@@ -1,0 +1,9 @@
+namespace Utilities
+{
+    public enum RankState
+    {
+        Locked,
+        Unlocked,
+        Selected
+    }
+}

@@ -1,0 +1,9 @@
+namespace Utilities
+{
+    public enum RewardState
+    {
+        Claimed,
+        Claimable,
+        Upcoming
+    }
+}

@@ -1,0 +1,10 @@
+namespace Utilities
+{
+    public enum UIEventType
+    {
+        CollectEarnings,
+        CollectDoubleEarnings,
+        SkipCurrentRankInfo,
+        SkipNewRankInfo
+    }
+}

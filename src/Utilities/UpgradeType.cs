@@ -1,0 +1,10 @@
+namespace Utilities
+{
+    public enum UpgradeType
+    {
+        FuelTank,
+        FuelLoss,
+        BonusScore,
+        OfflineBonus
+    }
+}
