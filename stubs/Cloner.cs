@@ -68,7 +68,7 @@ namespace UnityEngine
                 bool isScript = type.Assembly != typeof(Cloner).Assembly;
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsNotSerialized || field.IsInitOnly)
+                    if (field.IsDefined(typeof(NonSerializedAttribute)) || field.IsInitOnly)
                         continue;
                     if (isScript && !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null)
                         continue;

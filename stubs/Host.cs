@@ -122,9 +122,10 @@ namespace StandIn
             Button button = Buttons().Where(b => b.name == name).Skip(n - 1).FirstOrDefault();
             if (button != null)
             {
-                if (button.interactable)
+                bool interactable = button.interactable;
+                if (interactable)
                     button.onClick.Invoke();
-                return button.interactable;
+                return interactable;
             }
             GUI.pendingClick = name;
             Step();

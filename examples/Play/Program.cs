@@ -58,8 +58,12 @@ public static class Program
             case "show": Show(); break;
             case "quit": Application.Quit(); break;
             case "click":
-                if (!Host.Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 1))
-                    Console.WriteLine("? no active, interactable button or GUI caption named " + words[1]);
+                // A caption may hold spaces; a last word that is a number picks among same-named buttons.
+                int n;
+                bool numbered = words.Length > 2 && int.TryParse(words[words.Length - 1], out n);
+                string name = string.Join(" ", words.Skip(1).Take(words.Length - (numbered ? 2 : 1)));
+                if (!Host.Click(name, numbered ? int.Parse(words[words.Length - 1]) : 1))
+                    Console.WriteLine("? no active, interactable button or GUI caption named " + name);
                 break;
             default: throw new ArgumentException("unknown command " + words[0]);
         }

@@ -1,0 +1,141 @@
+using System.Linq;
+using GlobalManagers;
+using StandIn;
+using UI;
+using UnityEngine;
+using Utilities;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Pickups, donuts, fever mode, the spawned road and the level end.</summary>
+    public class RoadTests : GameTest
+    {
+        /// <summary>Stops the spawner and hides what it placed, so only the test's objects are on the road.</summary>
+        private static void ClearRoad()
+        {
+            Spawner.instance.enabled = false;
+            foreach (Transform spawned in ObjectPool.instance.transform)
+                spawned.gameObject.SetActive(false);
+        }
+
+        private static void SpawnAhead(string prefabField, float distance, int index = 0) =>
+            Spawn(prefabField, Car.transform.position.x, Car.transform.position.y + distance, index);
+
+        /// <summary>A barrier whose dollar is showing (the barrier shows it half the time).</summary>
+        private static void SpawnDollar(float side, float distance)
+        {
+            GameObject barrier = Spawn("barrierPrefab", Car.transform.position.x + side, Car.transform.position.y + distance);
+            Field<GameObject>(barrier.GetComponent<BarrierController>(), "dollars").SetActive(true);
+        }
+
+        /// <summary>Drives one full circle round a donut placed to the car's right.</summary>
+        private static GameObject CircleADonut()
+        {
+            Host.Untouch();
+            Host.Wait(1);
+            Vector3 centre = Car.transform.position + Car.transform.right + Car.transform.up * 1.5f;
+            GameObject donut = Spawn("donutPrefabs", centre.x, centre.y, 1);
+            int perfect = DonutController.perfectPassedDonuts;
+            Host.Touch(1f);
+            RunUntil(() => DonutController.perfectPassedDonuts > perfect, 5);
+            donut.SetActive(false);
+            return donut;
+        }
+
+        [Fact]
+        public void DollarsAddCoinsAMultiplierDoublesThemAndAMagnetDrawsThemIn()
+        {
+            StartRun("InfiniteMode");
+            ClearRoad();
+            Host.Wait(1);
+            SpawnDollar(0, 2);
+            RunUntil(() => GameCurrencyManager.instance.CurrencyAmount == 5, 2);
+            Assert.Equal("+5$", Text("MoneyAddEffect(Clone)").text);
+            Assert.True(Printed("[audio] sound dollar_pick"));
+
+            SpawnAhead("boostPrefabs", 1.5f, 2);
+            RunUntil(() => IsActive("MultiplierText"), 1);
+            SpawnDollar(0, 2);
+            RunUntil(() => GameCurrencyManager.instance.CurrencyAmount == 15, 2);
+            RunUntil(() => !IsActive("MultiplierText"), 6);
+
+            SpawnAhead("boostPrefabs", 1.5f, 1);
+            RunUntil(() => IsActive("MagnetField"), 1);
+            SpawnDollar(2.2f, 3);
+            RunUntil(() => GameCurrencyManager.instance.CurrencyAmount == 20, 2);
+            Assert.Equal(2, Game.Boosts.Boost.applyedBoostsCount);
+        }
+
+        [Fact]
+        public void DonutsCountAndAddFuelAndThreePerfectOnesStartFeverMode()
+        {
+            StartRun("InfiniteMode");
+            ClearRoad();
+            CircleADonut();
+            Assert.Equal(1, DonutController.passedDonuts);
+            Assert.Equal("+10\n<size=90>FUEL", Text("FuelAddEffect(Clone)").text);
+            Assert.True(IsActive("FeverCell1") && !IsActive("FeverCell2"));
+
+            CircleADonut();
+            CircleADonut();
+            Assert.True(IsActive("FeverCell3"));
+            Assert.True(Camera.main.GetComponentsInChildren<ParticleSystem>()[0].isPlaying);
+            float fuel = Car.FuelVolume;
+            Host.Wait(2);
+            Assert.Equal(fuel, Car.FuelVolume);
+
+            Host.Wait(3.5f);
+            Assert.False(IsActive("FeverCell1"));
+            Assert.False(Camera.main.GetComponentsInChildren<ParticleSystem>()[0].isPlaying);
+            Assert.True(Car.FuelVolume < fuel);
+        }
+
+        [Fact]
+        public void TheSpawnerFillsTheRoadAheadAndObjectsLeftBelowComeBackFromThePool()
+        {
+            StartRun("InfiniteMode");
+            Host.Wait(2);
+            Assert.True(Spawner.instance.CurrentSpawnHeight >= Car.transform.position.y + 20);
+            var firstBarrier = ObjectPool.instance.GetComponentsInChildren<BarrierController>().First();
+            float firstY = firstBarrier.transform.position.y;
+
+            RunUntil(() => firstBarrier.gameObject.activeSelf && firstBarrier.transform.position.y > firstY, 30);
+            float bottom = Camera.main.transform.position.y - 6;
+            Assert.DoesNotContain(ObjectPool.instance.GetComponentsInChildren<DonutController>(), d => d.transform.position.y < bottom);
+        }
+
+        [Fact]
+        public void InLevelingModeTheLevelEndCompletesTheLevelAndTheNextIsLonger()
+        {
+            StartRun();
+            Car.transform.position = new Vector3(0, 140);
+            Host.Wait(0.5f);
+            Assert.True(Spawner.instance.CurrentSpawnHeight <= 150 - 15 + 5);
+
+            RunUntil(() => State == Utilities.GameState.GameOver, 3);
+            Assert.True(LevelManager.instance.IsLevelComplete);
+            Assert.Equal(2, PlayerPrefs.GetInt("CLI"));
+            Assert.True(IsActive("LevelCompleteText"));
+            Assert.Equal("", Text("OutOfFuelText").text);
+
+            LoadGame();
+            Assert.Equal(200f, LevelManager.instance.LevelDistance);
+        }
+
+        [Fact]
+        public void TheModeButtonsChooseInfiniteModeWithoutALevelEnd()
+        {
+            LoadGame();
+            Click("InfiniteMode");
+            Assert.Equal(Color.black, Field<UnityEngine.UI.Image>(UIManager.instance, "infiniteModeImage").color);
+            Assert.NotEqual(Color.black, Field<UnityEngine.UI.Image>(UIManager.instance, "levelingModeImage").color);
+            Click("Play");
+            Host.Wait(1);
+
+            Assert.Equal(GameMode.Infinite, LevelManager.instance.currentGameMode);
+            Assert.False(IsActive("LevelEnd"));
+            Assert.Null(Text("LevelStartEffect(Clone)"));
+        }
+    }
+}
