@@ -18,7 +18,7 @@ namespace Game.Tests
     /// Each test is a fresh process on the stand-in: the start's scenes, empty PlayerPrefs, and
     /// the game's per-process statics back at their start values.
     /// </summary>
-    public abstract class GameTest
+    public abstract class GameTest : IDisposable
     {
         protected GameTest()
         {
@@ -29,6 +29,9 @@ namespace Game.Tests
             SetStatic(typeof(GameManager), "<GameStartsCount>k__BackingField", 0);
             VibrationManager.CanVibrate = true;
         }
+
+        /// <summary>No test may leave an exception or engine error behind in the game's code.</summary>
+        public void Dispose() => Assert.Empty(Host.Errors);
 
         protected static void SetStatic(Type type, string field, object value) =>
             type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
@@ -57,6 +60,10 @@ namespace Game.Tests
 
         protected static TextMeshProUGUI Text(string name) =>
             UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>().FirstOrDefault(t => t.name == name);
+
+        protected static string[] Texts(string name, Component under = null) =>
+            (under != null ? under.GetComponentsInChildren<TextMeshProUGUI>() : UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>())
+                .Where(t => t.name == name).Select(t => t.text).ToArray();
 
         protected static bool IsActive(string name) =>
             UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == name);

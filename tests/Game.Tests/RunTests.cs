@@ -27,7 +27,6 @@ namespace Game.Tests
             Assert.Equal("car_0", Field<Image>(UIManager.instance, "logoCarImage").sprite.name);
             Assert.Equal(1, UIManager.instance.GetComponent<Animator>().GetTriggerCount("Quest Notify"));
             Assert.Contains(Host.Lines, line => line.StartsWith("[audio] music gameplay_track"));
-            Assert.Empty(Host.Errors);
         }
 
         [Fact]

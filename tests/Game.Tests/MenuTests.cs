@@ -1,0 +1,227 @@
+using System;
+using System.IO;
+using System.Linq;
+using GlobalManagers;
+using StandIn;
+using UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Upgrades, offline earnings, daily rewards, settings, pause, purchases and the small screens.</summary>
+    public class MenuTests : GameTest
+    {
+        private static Image ImageNamed(string name, Component under) =>
+            under.GetComponentsInChildren<Image>().First(i => i.name == name);
+
+        [Fact]
+        public void AnAffordableUpgradeIsBoughtAndItsRateChangesTheTank()
+        {
+            PlayerPrefs.SetInt("Currency", 250);
+            PlayerPrefs.SetInt("SC", 3);
+            LoadGame();
+            Assert.Equal(new[] { "100<size=55>%", "200<size=55>%", "0<size=55>%", "100<size=55>%" }, Texts("PercentText"));
+            Click("UpgradeFuelTank");
+            Host.Wait(0.2f);
+
+            Assert.Equal(150, GameCurrencyManager.instance.CurrencyAmount);
+            Assert.Equal(1, PlayerPrefs.GetInt("FTL"));
+            Assert.True(Printed("[audio] sound upgrade"));
+            Assert.True(ImageNamed("PoofEffect", UpgradesManager.instance).color.a < 1f);
+            Assert.Equal("103<size=55>%", Texts("PercentText")[0]);
+            Assert.Equal("0.1K", Texts("PriceText")[0]);
+
+            Click("Play");
+            Host.Step(2);
+            Assert.Equal(1.03f, Field<float>(Car, "maxFuelVolume"), 3);
+        }
+
+        [Fact]
+        public void EveryThirdStartOffersOneUpgradeForARewardedVideo()
+        {
+            SetStatic(typeof(GameManager), "<GameStartsCount>k__BackingField", 3);
+            LoadGame();
+            var free = UnityEngine.Object.FindObjectsOfType<UpgradeController>().Single(u => u.IsUpgradeForVideoWatch);
+            Assert.True(IsActive("FreeUpgradeInfo"));
+            Assert.True(free.GetComponentsInChildren<Button>()[0].interactable);
+
+            free.OnUpgradeButtonClick();
+            Assert.True(Printed("[ads] rewarded video watched"));
+            Assert.Equal(0, GameCurrencyManager.instance.CurrencyAmount);
+            Assert.Equal(1, new[] { "FTL", "FLL", "BSL", "OBL" }.Sum(key => PlayerPrefs.GetInt(key)));
+            Assert.False(IsActive("FreeUpgradeInfo"));
+        }
+
+        [Theory]
+        [InlineData("Collect", 60)]
+        [InlineData("CollectDouble", 120)]
+        public void OfflineEarningsAreCollectedPlainOrDoubledWithTheCountingEffect(string button, int coins)
+        {
+            PlayerPrefs.SetFloat("LOT", (float)(TimeSpan.FromTicks(DateTime.Now.Ticks).TotalSeconds % OfflineEarningsManager.Divisor) - 600);
+            LoadGame();
+            Assert.Equal(new[] { "60" }, Texts("OfflineEarningsText"));
+            Assert.Equal(new[] { "120" }, Texts("DoubleEarningsText"));
+            Assert.False(UnityEngine.Object.FindObjectOfType<ShowAdButtonBlock>().GetComponent<Image>().enabled);
+
+            Click(button);
+            Host.Wait(0.5f);
+            Assert.True(IsActive("CoinParticle(Clone)"));
+            Assert.InRange(int.Parse(Texts("OfflineEarningsText")[0]), 1, coins - 1);
+            Host.Wait(2.5f);
+            Assert.Equal(coins, GameCurrencyManager.instance.CurrencyAmount);
+            Assert.False(IsActive("OfflineEarningsScreen"));
+            Assert.False(IsActive("OfflineEarningsEffect"));
+        }
+
+        [Fact]
+        public void TheDaysRewardIsClaimedOnceAndAddOneDayMakesTheNextClaimable()
+        {
+            LoadGame();
+            Click("DailyRewards");
+            var tiles = UnityEngine.Object.FindObjectsOfType<RewardElement>();
+            Assert.Equal(7, tiles.Length);
+            Assert.False(ImageNamed("Lock", tiles[0]).enabled);
+            Assert.True(ImageNamed("Lock", tiles[1]).enabled);
+
+            Click("Claim");
+            Click("Claim");
+            Host.Step();
+            Assert.Equal(100, GameCurrencyManager.instance.CurrencyAmount);
+            Assert.Equal(new[] { "100" }, Texts("RewardAmountText"));
+            tiles = UnityEngine.Object.FindObjectsOfType<RewardElement>();
+            Assert.True(ImageNamed("Checkmark", tiles[0]).enabled);
+            Assert.True(ImageNamed("Lock", tiles[1]).enabled);
+
+            Click("AddOneDay");
+            Host.Step();
+            Assert.False(ImageNamed("Lock", UnityEngine.Object.FindObjectsOfType<RewardElement>()[1]).enabled);
+            Click("Claim");
+            Assert.Equal(300, GameCurrencyManager.instance.CurrencyAmount);
+        }
+
+        [Fact]
+        public void SoundStaysOffAfterAReloadAndVibrationControlsAndModeAreSet()
+        {
+            LoadGame();
+            Click("Settings");
+            Click("SoundOff");
+            Assert.True(IsActive("SoundOn") && !IsActive("SoundOff"));
+            Click("VibrationOff");
+            Assert.False(VibrationManager.CanVibrate);
+            Click("VibrationOn");
+            Assert.True(VibrationManager.CanVibrate);
+            Click("JoystickControl");
+            Assert.Equal((int)Utilities.ControlType.Joystick, PlayerPrefs.GetInt("ControlType"));
+
+            Host.Lines.Clear();
+            LoadGame();
+            Click("Settings");
+            Click("Play");
+            Host.Wait(1);
+            Assert.DoesNotContain(Host.Lines, l => l.StartsWith("[audio]"));
+            Assert.True(IsActive("SoundOn"));
+            Assert.True(IsActive("JoystickUI"));
+            Click("SoundOn");
+            Assert.True(Printed("[audio] sound button_click"));
+        }
+
+        [Fact]
+        public void EscapeFocusLossAndAppPausePauseTheRunAndRestartEndsIt()
+        {
+            StartRun();
+            Host.PressKey(KeyCode.Escape);
+            Host.Step();
+            Assert.True(IsActive("PauseScreen"));
+            Assert.Equal(0f, Time.timeScale);
+            Vector3 position = Car.transform.position;
+            Host.Wait(1);
+            Assert.Equal(position, Car.transform.position);
+
+            Click("Unpause");
+            Assert.Equal(1f, Time.timeScale);
+            Host.Focus(false);
+            Assert.True(IsActive("PauseScreen"));
+            Click("Unpause");
+            Host.Pause(true);
+            Assert.True(IsActive("PauseScreen"));
+
+            Click("Restart");
+            Assert.Equal(Utilities.GameState.GameOver, State);
+            Assert.False(IsActive("PauseScreen"));
+        }
+
+        [Fact]
+        public void EscapeInTheMenuQuitsAndSavesThePrefs()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            Host.PlayerPrefsPath = file;
+            LoadGame();
+            Host.PressKey(KeyCode.Escape);
+            Host.Step();
+
+            Assert.True(Host.HasQuit);
+            Assert.Contains("\"LOT\"", File.ReadAllText(file));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void NoAdsIsUnpaidUntilAPurchaseCompletesThenTheButtonHidesAndNoInterstitialComes()
+        {
+            LoadGame();
+            Click("NoAds");
+            Assert.True(Printed("[store] purchase io.voodoo.no.ads: not paid"));
+            Assert.True(IsActive("NoAds"));
+            UIManager.instance.OnRestorePurchasesButtonClick();
+            Assert.True(Printed("[store] restore purchases: nothing to restore"));
+            Click("Privacy");
+            Assert.True(Printed("[privacy] GDPR settings"));
+
+            PurchasesManager.instance.OnPurchaseComplete("io.voodoo.no.ads");
+            Assert.True(VoodooSauce.IsPremium());
+            Assert.False(IsActive("NoAds"));
+
+            PlayerPrefs.SetInt("CurrentRank", 5);
+            Click("Play");
+            Host.Step(2);
+            Click("Pause");
+            Click("Restart");
+            Click("Continue");
+            Host.Step(3);
+            Assert.False(Printed("[ads] interstitial"));
+            Assert.False(IsActive("NoAds"));
+        }
+
+        [Fact]
+        public void LeaderboardsAreComingSoonAndTheRecordIconKeepsItsColour()
+        {
+            LoadGame();
+            Click("Leaderboards");
+            Assert.Equal(new[] { "COMING SOON" }, Texts("ComingSoonText"));
+            Click("Record");
+            Host.Wait(0.5f);
+            Assert.Equal(Color.white, ImageNamed("RecordIcon", UIManager.instance).color);
+        }
+
+        [Fact]
+        public void TheFpsLabelShowsMillisecondsAndFrames()
+        {
+            LoadGame();
+            Host.Wait(5);
+            Assert.Equal(new[] { "16.7 ms (60 fps)" }, Host.GuiLabels);
+        }
+
+        [Fact]
+        public void TheHapticExampleTriggersEachOfItsSevenFeedbackTypes()
+        {
+            Host.LoadScene(Scenes.Startup.HapticsScene);
+            Host.Step();
+            Assert.Equal(7, Host.GuiButtons.Count);
+            foreach (string caption in Host.GuiButtons.ToList())
+                Assert.True(Host.Click(caption));
+
+            Assert.Equal(Enum.GetNames(typeof(iOSHapticFeedback.iOSFeedbackType)).Select(n => "[haptic] " + n), Host.Lines);
+        }
+    }
+}

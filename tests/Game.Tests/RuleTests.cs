@@ -1,0 +1,145 @@
+using System;
+using System.Collections;
+using System.Linq;
+using GlobalManagers;
+using StandIn;
+using UI;
+using UnityEngine;
+using Utilities;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The rules and branches that the jobs rest on.</summary>
+    public class RuleTests : GameTest
+    {
+        [Fact]
+        public void CoinsNeverGoBelowZeroAndScoresOutsideARunAreIgnored()
+        {
+            PlayerPrefs.SetInt("Currency", 30);
+            LoadGame();
+            GameCurrencyManager.instance.CurrencyAmount -= 100;
+            ScoreManager.instance.Score = 50;
+
+            Assert.Equal(0, GameCurrencyManager.instance.CurrencyAmount);
+            Assert.Equal(0, PlayerPrefs.GetInt("Currency"));
+            Assert.Equal(0, ScoreManager.instance.Score);
+        }
+
+        [Fact]
+        public void AFirstRunSetsARecordSilently()
+        {
+            StartRun("InfiniteMode");
+            Host.Wait(2);
+            Click("Pause");
+            Click("Restart");
+
+            Assert.False(Printed("[audio] sound score_beat"));
+            Assert.Equal(ScoreManager.instance.Score, PlayerPrefs.GetInt("Highscore"));
+            Assert.False(ScoreManager.instance.WasHighscoreBeaten);
+        }
+
+        private class Waiter : MonoBehaviour
+        {
+            public readonly UIEventData data = new UIEventData();
+            public bool done;
+
+            public IEnumerator Wait(UIEventType[] events)
+            {
+                yield return EventsManager.instance.WaitForEvents(events, data);
+                done = true;
+            }
+        }
+
+        [Fact]
+        public void AWaitForUIEventsSeesOnlyLaterEventsAndTellsWhichCame()
+        {
+            LoadGame();
+            EventsManager.instance.RegisterEvent(UIEventType.CollectEarnings);
+            var waiter = new GameObject("Waiter").AddComponent<Waiter>();
+            waiter.StartCoroutine(waiter.Wait(new[] { UIEventType.CollectEarnings, UIEventType.CollectDoubleEarnings }));
+            Host.Step(2);
+            Assert.False(waiter.done);
+
+            EventsManager.instance.RegisterEvent(UIEventType.SkipNewRankInfo);
+            EventsManager.instance.RegisterEvent(UIEventType.CollectDoubleEarnings);
+            Host.Step();
+            Assert.True(waiter.done);
+            Assert.Equal(UIEventType.CollectDoubleEarnings, waiter.data.EventType);
+        }
+
+        [Fact]
+        public void AGoodDonutBreaksThePerfectComboAndDonutsDuringFeverModeDoNotCount()
+        {
+            int feverStarts = 0;
+            StartRun("InfiniteMode");
+            Game.FeverModeController.onFeverModeStart += () => feverStarts++;
+            Game.DonutController.onDonutComplete(true);
+            Game.DonutController.onDonutComplete(true);
+            Assert.True(IsActive("FeverCell2"));
+            Game.DonutController.onDonutComplete(false);
+            Assert.False(IsActive("FeverCell1"));
+
+            for (int i = 0; i < 4; i++)
+                Game.DonutController.onDonutComplete(true);
+            Assert.Equal(1, feverStarts);
+            Assert.True(IsActive("FeverCell3"));
+        }
+
+        [Fact]
+        public void UpgradesOutOfReachAreDisabledAndTheFuelLossCapShowsMinAndCostsNothing()
+        {
+            PlayerPrefs.SetInt("Currency", 99);
+            PlayerPrefs.SetInt("FLL", 66);
+            PlayerPrefs.SetInt("OBL", 4);
+            LoadGame();
+
+            Assert.Equal(new[] { "100<size=55>%", "MIN", "0<size=55>%", "120<size=55>%" }, Texts("PercentText"));
+            Assert.Equal(new[] { "0.1K", "0K", "0.1K", "0.5K" }, Texts("PriceText"));
+            Assert.Equal(new[] { false, false, false, false }, Host.Buttons().Where(b => b.name.StartsWith("Upgrade")).Select(b => b.interactable));
+            Assert.Equal(4, UpgradesManager.instance.GetComponentsInChildren<Transform>().Count(t => t.name == "UnsufficientMoneyPanel"));
+        }
+
+        [Theory]
+        [InlineData(false, 0)]
+        [InlineData(true, 30)]
+        public void OfflineEarningsNeedAnAbsenceAndAFirstLaunchAndArePaidOncePerProcess(bool saved, int secondsAway)
+        {
+            if (saved)
+                PlayerPrefs.SetFloat("LOT", (float)(TimeSpan.FromTicks(DateTime.Now.Ticks).TotalSeconds % OfflineEarningsManager.Divisor) - secondsAway);
+            LoadGame();
+            Assert.False(IsActive("OfflineEarningsScreen"));
+            Assert.True(PlayerPrefs.HasKey("LOT"));
+
+            PlayerPrefs.SetFloat("LOT", PlayerPrefs.GetFloat("LOT") - 600);
+            LoadGame();
+            Assert.False(IsActive("OfflineEarningsScreen"));
+        }
+
+        [Theory]
+        [InlineData(6, 6)]
+        [InlineData(9, 0)]
+        public void AFinishedQuestListIsKeptAndALongerSavedIdStartsOver(int savedId, int currentId)
+        {
+            PlayerPrefs.SetInt("Q", savedId);
+            StartRun("InfiniteMode");
+            Host.Wait(1);
+
+            Assert.Equal(currentId, QuestsManager.instance.CurrentQuestId);
+            Assert.Equal(currentId == 0 ? "Collect dollars 0/10" : "", Text("QuestText").text);
+        }
+
+        [Fact]
+        public void TheTutorialIsForTheFirstSessionsOnlyAndAnEmptyTankLeavesTheLevel()
+        {
+            PlayerPrefs.SetInt("SC", 3);
+            StartRun();
+            Assert.False(IsActive("Tutorial"));
+
+            RunUntil(() => State == GameState.GameOver);
+            Assert.False(LevelManager.instance.IsLevelComplete);
+            Assert.False(PlayerPrefs.HasKey("CLI"));
+            Assert.Equal("OUT OF FUEL", Text("OutOfFuelText").text);
+        }
+    }
+}
