@@ -59,7 +59,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Scripts keep their public and [SerializeField] fields, as Unity serializes them; the
-        /// stand-in's own components keep every field but the engine's bookkeeping.
+        /// stand-in's own components keep every field but the engine's bookkeeping. Events
+        /// (delegates) are not serialized, so clones start without listeners.
         /// </summary>
         private static void CopyFields(Object source, Object copy, Dictionary<Object, Object> map)
         {
@@ -68,7 +69,7 @@ namespace UnityEngine
                 bool isScript = type.Assembly != typeof(Cloner).Assembly;
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsDefined(typeof(NonSerializedAttribute)) || field.IsInitOnly)
+                    if (field.IsDefined(typeof(NonSerializedAttribute)) || field.IsInitOnly || typeof(Delegate).IsAssignableFrom(field.FieldType))
                         continue;
                     if (isScript && !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null)
                         continue;

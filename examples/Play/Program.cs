@@ -21,7 +21,7 @@ public static class Program
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Startup.RegisterScenes();
         Host.PlayerPrefsPath = Path.Combine(Environment.CurrentDirectory, "playerprefs.json");
-        Host.LoadScene(args.Length > 0 ? args[0] : Startup.SplashScene);
+        Host.LoadScene(args.Length > 0 ? args[0] : Startup.SplashSceneName);
         Host.Step();
 
         string line;

@@ -58,15 +58,15 @@ namespace Scenes
             levelEnd.gameObject.SetActive(false);
             levelManager.Set("levelEndManager", levelEnd);
 
+            GameObject multiplier = Pickup<MultiplierBoost>(Create("Multiplier", prefabs));
+            multiplier.GetComponent<MultiplierBoost>().Set("multiplier", 2).Set("duration", 5f);
             spawner.Set("carTransform", car.transform)
                 .Set("donutPrefabs", new[] { Donut(prefabs, "DonutSmall", 0.532f, 1.5f), Donut(prefabs, "DonutMedium", 1.33f, 2f), Donut(prefabs, "DonutLarge", 2.128f, 2.5f) })
                 .Set("barrierPrefab", Barrier(prefabs))
-                .Set("boostPrefabs", new[] { Pickup<CanisterBoost>(prefabs, "Canister"), Pickup<MagnetBoost>(prefabs, "Magnet"), Pickup<MultiplierBoost>(prefabs, "Multiplier") })
-                .Set("driftPointPrefab", Pickup<DriftPointController>(prefabs, "DriftPoint"))
+                .Set("boostPrefabs", new[] { Pickup<CanisterBoost>(Create("Canister", prefabs)), Pickup<MagnetBoost>(Create("Magnet", prefabs)), multiplier })
+                .Set("driftPointPrefab", Pickup<DriftPointController>(Create("DriftPoint", prefabs)))
                 .Set("donutChance", 0.4f).Set("barrierChance", 0.3f).Set("boostChance", 0.15f)
                 .Set("roadHalfWidth", 1.5f).Set("startHeight", 10f).Set("spawnDistance", 20f).Set("rowStep", 5f);
-            foreach (var multiplierBoost in prefabs.GetComponentsInChildren<MultiplierBoost>(true))
-                multiplierBoost.Set("multiplier", 2).Set("duration", 5f);
 
             BuildCanvas(prefabs, inputManager, offlineEarningsManager, eventsManager, dailyRewardsManager);
         }
@@ -135,22 +135,16 @@ namespace Scenes
             barrier.tag = "Wall";
             barrier.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 0.4f);
             AddSprite(barrier, "barrier");
-            GameObject dollar = Pickup<DollarController>(barrier, "Dollar");
+            GameObject dollar = Pickup<DollarController>(Create("Dollar", barrier.transform));
             dollar.transform.localPosition = new Vector3(0, 0.8f);
             dollar.GetComponent<DollarController>().Set("coinsAmount", 5).Set("pickAudioClip", Sound("dollar_pick"));
             barrier.AddComponent<BarrierController>().Set("dollars", dollar);
             return barrier;
         }
 
-        private static GameObject Pickup<T>(Transform parent, string name) where T : MonoBehaviour
-        {
-            return Pickup<T>(Create(name, parent), null);
-        }
-
         /// <summary>A trigger with its art that fades out when picked and hides when it leaves the view.</summary>
-        private static GameObject Pickup<T>(GameObject parent, string name) where T : MonoBehaviour
+        private static GameObject Pickup<T>(GameObject pickup) where T : MonoBehaviour
         {
-            GameObject pickup = name == null ? parent : Create(name, parent.transform);
             AddSprite(pickup, pickup.name.ToLowerInvariant(), 0.6f, 0.6f);
             pickup.AddComponent<CircleCollider2D>().Set("isTrigger", true);
             pickup.AddComponent<VisibilityTrigger>();

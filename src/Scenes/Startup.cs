@@ -10,15 +10,15 @@ namespace Scenes
     /// </summary>
     public static class Startup
     {
-        public const string SplashScene = "Splash";
+        public const string SplashSceneName = "Splash";
         public const string GameSceneName = "Game";
-        public const string HapticsScene = "Haptics";
+        public const string HapticsSceneName = "Haptics";
 
         public static void RegisterScenes()
         {
-            Host.RegisterScene(SplashScene, BuildSplash);
+            Host.RegisterScene(SplashSceneName, BuildSplash);
             Host.RegisterScene(GameSceneName, GameScene.Build);
-            Host.RegisterScene(HapticsScene, BuildHaptics);
+            Host.RegisterScene(HapticsSceneName, BuildHaptics);
         }
 
         private static void BuildSplash()

@@ -215,7 +215,7 @@ namespace Game.Tests
         [Fact]
         public void TheHapticExampleTriggersEachOfItsSevenFeedbackTypes()
         {
-            Host.LoadScene(Scenes.Startup.HapticsScene);
+            Host.LoadScene(Scenes.Startup.HapticsSceneName);
             Host.Step();
             Assert.Equal(7, Host.GuiButtons.Count);
             foreach (string caption in Host.GuiButtons.ToList())

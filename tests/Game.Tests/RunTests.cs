@@ -17,7 +17,7 @@ namespace Game.Tests
             PlayerPrefs.SetInt("Highscore", 42);
             PlayerPrefs.SetInt("Currency", 300);
             PlayerPrefs.SetInt("QuestNotify", 1);
-            Host.LoadScene(Scenes.Startup.SplashScene);
+            Host.LoadScene(Scenes.Startup.SplashSceneName);
             Host.Step(3);
 
             Assert.Equal(Scenes.Startup.GameSceneName, Host.ActiveScene);
