@@ -201,12 +201,13 @@ namespace Scenes
             ui.Set("turnOffSoundButton", AddButton("SoundOff", settingsPanel, ui.Mute).gameObject)
                 .Set("turnOnSoundButton", AddButton("SoundOn", settingsPanel, ui.UnMute).gameObject);
             GameObject vibrationOff = AddButton("VibrationOff", settingsPanel, ui.DisableVibration).gameObject;
-            ui.Set("turnOffVibrationButton", vibrationOff)
-                .Set("turnOnVibrationButton", AddButton("VibrationOn", settingsPanel, ui.EnableVibration).gameObject);
+            GameObject vibrationOn = AddButton("VibrationOn", settingsPanel, ui.EnableVibration).gameObject;
+            ui.Set("turnOffVibrationButton", vibrationOff).Set("turnOnVibrationButton", vibrationOn);
             AddButton("ButtonsControl", settingsPanel, ui.SelectButtonsControlType);
             AddButton("JoystickControl", settingsPanel, ui.SelectJoystickControlType);
             AddButton("SettingsClose", settingsPanel, () => settings.SetActive(false));
-            AddButton("Settings", menu, () => settings.SetActive(true), () => vibrationOff.SetActive(true));
+            // UIManager.Start hides both vibration toggles; opening the settings shows the one that applies.
+            AddButton("Settings", menu, () => settings.SetActive(true), () => (VibrationManager.CanVibrate ? vibrationOff : vibrationOn).SetActive(true));
 
             BuildUpgrades(menu);
             BuildRanksScreen(root, menu, prefabs, ui);

@@ -114,18 +114,26 @@ namespace Game.Tests
             Assert.Equal("car_2", Field<Image>(UIManager.instance, "logoCarImage").sprite.name);
         }
 
+        private static void PickDollar()
+        {
+            int coins = GameCurrencyManager.instance.CurrencyAmount;
+            SpawnDollar(0, 2);
+            RunUntil(() => GameCurrencyManager.instance.CurrencyAmount > coins, 2);
+        }
+
         [Fact]
         public void AQuestCountsItsEventCompletesWithARewardAndTheQuestsScreenShowsProgress()
         {
             PlayerPrefs.SetInt("Q_Amount", 8);
             StartRun("InfiniteMode");
+            ClearRoad();
             Assert.Equal("Collect dollars 8/10", Text("QuestText").text);
-            DollarController.onDollarPick();
+            PickDollar();
             Assert.Equal("Collect dollars 9/10", Text("QuestText").text);
             Assert.Equal(9, PlayerPrefs.GetInt("Q_Amount"));
 
-            DollarController.onDollarPick();
-            DollarController.onDollarPick();
+            PickDollar();
+            PickDollar();
             Assert.Equal("MISSION COMPLETED", Text("QuestText").text);
             Assert.Equal(1, PlayerPrefs.GetInt("Q"));
             Assert.Equal(0, PlayerPrefs.GetInt("Q_Amount"));

@@ -79,6 +79,21 @@ namespace Game.Tests
             return spawned;
         }
 
+        /// <summary>Stops the spawner and hides what it placed, so only the test's objects are on the road.</summary>
+        protected static void ClearRoad()
+        {
+            Spawner.instance.enabled = false;
+            foreach (Transform spawned in Utilities.ObjectPool.instance.transform)
+                spawned.gameObject.SetActive(false);
+        }
+
+        /// <summary>A barrier whose dollar is showing (the barrier shows it half the time).</summary>
+        protected static void SpawnDollar(float side, float distance)
+        {
+            GameObject barrier = Spawn("barrierPrefab", Car.transform.position.x + side, Car.transform.position.y + distance);
+            Field<GameObject>(barrier.GetComponent<BarrierController>(), "dollars").SetActive(true);
+        }
+
         protected static Utilities.GameState State => GameManager.instance.CurrentGameState;
 
         protected static CarController Car => CarController.instance;

@@ -47,7 +47,7 @@ namespace Game.Tests
             Assert.True(IsActive("FreeUpgradeInfo"));
             Assert.True(free.GetComponentsInChildren<Button>()[0].interactable);
 
-            free.OnUpgradeButtonClick();
+            Click(free.GetComponentsInChildren<Button>()[0].name);
             Assert.True(Printed("[ads] rewarded video watched"));
             Assert.Equal(0, GameCurrencyManager.instance.CurrencyAmount);
             Assert.Equal(1, new[] { "FTL", "FLL", "BSL", "OBL" }.Sum(key => PlayerPrefs.GetInt(key)));

@@ -11,23 +11,9 @@ namespace Game.Tests
     /// <summary>Pickups, donuts, fever mode, the spawned road and the level end.</summary>
     public class RoadTests : GameTest
     {
-        /// <summary>Stops the spawner and hides what it placed, so only the test's objects are on the road.</summary>
-        private static void ClearRoad()
-        {
-            Spawner.instance.enabled = false;
-            foreach (Transform spawned in ObjectPool.instance.transform)
-                spawned.gameObject.SetActive(false);
-        }
-
         private static void SpawnAhead(string prefabField, float distance, int index = 0) =>
             Spawn(prefabField, Car.transform.position.x, Car.transform.position.y + distance, index);
 
-        /// <summary>A barrier whose dollar is showing (the barrier shows it half the time).</summary>
-        private static void SpawnDollar(float side, float distance)
-        {
-            GameObject barrier = Spawn("barrierPrefab", Car.transform.position.x + side, Car.transform.position.y + distance);
-            Field<GameObject>(barrier.GetComponent<BarrierController>(), "dollars").SetActive(true);
-        }
 
         /// <summary>Drives one full circle round a donut placed to the car's right.</summary>
         private static GameObject CircleADonut()
