@@ -80,8 +80,18 @@ public static class Program
             var car = CarController.instance;
             Console.WriteLine($"car at {car.transform.position} heading {car.transform.eulerAngles.z:0}deg | speed {car.GetComponent<Rigidbody2D>().velocity.magnitude:0.00} | fuel {car.FuelVolume:0.00}");
         }
+        if (Camera.main != null && Utilities.ObjectPool.instance != null)
+        {
+            float viewTop = Camera.main.transform.position.y + Camera.main.orthographicSize;
+            Console.WriteLine("road in view: " + string.Join(" | ", Utilities.ObjectPool.instance.transform.Cast<Transform>()
+                .Where(t => t.gameObject.activeSelf && t.position.y < viewTop && t.position.y > viewTop - 2 * Camera.main.orthographicSize)
+                .OrderBy(t => t.position.y)
+                .Select(t => t.name.Replace("(Clone)", "") + (t.GetComponentsInChildren<DollarController>().Length > 0 ? "+$" : "") + " at " + t.position)));
+        }
         Console.WriteLine("texts: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>()
             .Where(t => t.enabled).Select(t => $"{t.name} \"{t.text.Replace("\n", "\\n")}\"")));
+        Console.WriteLine("images: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Image>()
+            .Where(i => i.enabled && i.sprite != null).Select(i => i.sprite.name == i.name ? i.name : $"{i.name}({i.sprite.name})")));
         Console.WriteLine("sliders: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<Slider>().Select(s => $"{s.name} {s.value:0.00}")));
         Console.WriteLine("buttons: " + string.Join(", ", Host.Buttons().Select(b => b.interactable ? b.name : b.name + " (off)")));
         foreach (Animator animator in UnityEngine.Object.FindObjectsOfType<Animator>())

@@ -367,7 +367,12 @@ namespace Scenes
             GameObject hudObject = CreateUI("HUD", root);
             Transform hud = hudObject.transform;
             var slider = CreateUI("FuelSlider", hud).AddComponent<Slider>();
-            GameObject[] feverCells = { Panel("FeverCell1", hud, false), Panel("FeverCell2", hud, false), Panel("FeverCell3", hud, false) };
+            var feverCells = new GameObject[3];
+            for (int i = 0; i < feverCells.Length; i++)
+            {
+                feverCells[i] = AddImage("FeverCell" + (i + 1), hud).gameObject;
+                feverCells[i].SetActive(false);
+            }
             hudObject.AddComponent<HUDManager>().Set("questText", AddText("QuestText", hud)).Set("scoreText", AddText("ScoreText", hud))
                 .Set("currencyText", AddText("HUDCurrencyText", hud)).Set("fuelTankVolumeSlider", slider)
                 .Set("fuelTankVolumeImageFillSpeed", 5f).Set("fillSliderImage", AddImage("FuelFill", slider.transform))
