@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static T Clone<T>(T original, Transform parent, bool placed, (Vector3 position, Quaternion rotation)? pose) where T : Object
+        internal static T Clone<T>(T original, Transform parent, (Vector3 position, Quaternion rotation)? pose) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             var map = new Dictionary<Object, Object>();

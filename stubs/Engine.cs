@@ -117,8 +117,6 @@ namespace UnityEngine
             {
                 if (behaviour.enableCalled)
                     SetEnabledState(behaviour, false);
-                if (behaviour is Renderer renderer)
-                    renderer.wasVisible = false;
                 StopCoroutines(behaviour, null);
             }
         }

@@ -33,12 +33,12 @@ namespace UnityEngine
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name;
 
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, parent, false, null);
+        public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, parent, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            Cloner.Clone(original, null, true, (position, rotation));
+            Cloner.Clone(original, null, (position, rotation));
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            Cloner.Clone(original, parent, true, (position, rotation));
+            Cloner.Clone(original, parent, (position, rotation));
 
         /// <summary>Takes effect at the end of the frame, or after t seconds of scaled time.</summary>
         public static void Destroy(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);

@@ -96,12 +96,11 @@ namespace UnityEngine
             foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
                 body.Integrate(deltaTime);
 
-            var colliders = Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToList();
-            var moving = colliders.Where(c => c.attachedRigidbody != null).ToList();
+            var bodies = Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToDictionary(c => c, c => c.attachedRigidbody);
             var touching = new HashSet<(Collider2D, Collider2D)>();
-            foreach (Collider2D a in moving)
-                foreach (Collider2D b in colliders)
-                    if (a != b && a.attachedRigidbody != b.attachedRigidbody && !touching.Contains((b, a)) && Overlap(a, b))
+            foreach (Collider2D a in bodies.Keys.Where(c => bodies[c] != null))
+                foreach (Collider2D b in bodies.Keys)
+                    if (a != b && bodies[a] != bodies[b] && !touching.Contains((b, a)) && Overlap(a, b))
                         touching.Add((a, b));
 
             foreach (var pair in touching)

@@ -39,6 +39,10 @@ namespace Game.Tests
         protected static T Field<T>(object target, string field) =>
             (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
+        /// <summary>Saves the last online time as OfflineEarningsManager does, that many seconds ago.</summary>
+        protected static void SaveLastOnlineTime(int secondsAgo) =>
+            PlayerPrefs.SetFloat("LOT", (float)(TimeSpan.FromTicks(DateTime.Now.Ticks).TotalSeconds % OfflineEarningsManager.Divisor) - secondsAgo);
+
         /// <summary>The Game scene after its first frames, in the menu.</summary>
         protected static void LoadGame()
         {

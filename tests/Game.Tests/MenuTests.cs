@@ -59,7 +59,7 @@ namespace Game.Tests
         [InlineData("CollectDouble", 120)]
         public void OfflineEarningsAreCollectedPlainOrDoubledWithTheCountingEffect(string button, int coins)
         {
-            PlayerPrefs.SetFloat("LOT", (float)(TimeSpan.FromTicks(DateTime.Now.Ticks).TotalSeconds % OfflineEarningsManager.Divisor) - 600);
+            SaveLastOnlineTime(600);
             LoadGame();
             Assert.Equal(new[] { "60" }, Texts("OfflineEarningsText"));
             Assert.Equal(new[] { "120" }, Texts("DoubleEarningsText"));

@@ -106,7 +106,7 @@ namespace Game.Tests
         public void OfflineEarningsNeedAnAbsenceAndAFirstLaunchAndArePaidOncePerProcess(bool saved, int secondsAway)
         {
             if (saved)
-                PlayerPrefs.SetFloat("LOT", (float)(TimeSpan.FromTicks(DateTime.Now.Ticks).TotalSeconds % OfflineEarningsManager.Divisor) - secondsAway);
+                SaveLastOnlineTime(secondsAway);
             LoadGame();
             Assert.False(IsActive("OfflineEarningsScreen"));
             Assert.True(PlayerPrefs.HasKey("LOT"));
