@@ -15,7 +15,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Each test is a fresh process on the stand-in: the start's scenes, empty PlayerPrefs, and
+    /// Each test is a fresh process on the stand-in: the start's scenes, its own empty PlayerPrefs file, and
     /// the game's per-process statics back at their start values.
     /// </summary>
     public abstract class GameTest : IDisposable
@@ -23,6 +23,7 @@ namespace Game.Tests
         protected GameTest()
         {
             Host.Reset();
+            Host.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
             Host.Output = TextWriter.Null;
             Startup.RegisterScenes();
             SetStatic(typeof(OfflineEarningsManager), "wasRewarded", false);
@@ -31,7 +32,11 @@ namespace Game.Tests
         }
 
         /// <summary>No test may leave an exception or engine error behind in the game's code.</summary>
-        public void Dispose() => Assert.Empty(Host.Errors);
+        public void Dispose()
+        {
+            File.Delete(Host.PlayerPrefsPath);
+            Assert.Empty(Host.Errors);
+        }
 
         protected static void SetStatic(Type type, string field, object value) =>
             type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);

@@ -155,15 +155,12 @@ namespace Game.Tests
         [Fact]
         public void EscapeInTheMenuQuitsAndSavesThePrefs()
         {
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-            Host.PlayerPrefsPath = file;
             LoadGame();
             Host.PressKey(KeyCode.Escape);
             Host.Step();
 
             Assert.True(Host.HasQuit);
-            Assert.Contains("\"LOT\"", File.ReadAllText(file));
-            File.Delete(file);
+            Assert.Contains("\"LOT\"", File.ReadAllText(Host.PlayerPrefsPath));
         }
 
         [Fact]

@@ -27,9 +27,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFirstRunSetsARecordSilently()
+        public void AFirstRecordIsSetSilentlyAndTheAverageIsThatOfThePastRuns()
         {
+            PlayerPrefs.SetInt("TotalScore", 11);
+            PlayerPrefs.SetInt("ScoresCount", 3);
             StartRun("InfiniteMode");
+            Assert.Equal(3, ScoreManager.instance.AverageScore);
             Host.Wait(2);
             Click("Pause");
             Click("Restart");
@@ -37,6 +40,27 @@ namespace Game.Tests
             Assert.False(Printed("[audio] sound score_beat"));
             Assert.Equal(ScoreManager.instance.Score, PlayerPrefs.GetInt("Highscore"));
             Assert.False(ScoreManager.instance.WasHighscoreBeaten);
+            Assert.True(ScoreManager.instance.WasAverageScoreBeaten);
+            Assert.Equal(11 + ScoreManager.instance.Score, PlayerPrefs.GetInt("TotalScore"));
+            Assert.Equal(4, PlayerPrefs.GetInt("ScoresCount"));
+        }
+
+        [Fact]
+        public void FuelChangesGrowWithTheFuelMultiplierAndStayWithinTheTank()
+        {
+            StartRun("InfiniteMode");
+            Host.Wait(5);
+            float multiplier = Field<float>(Car, "fuelMultiplier");
+            Assert.InRange(multiplier, 1.04f, 1.06f);
+
+            float fuel = Car.FuelVolume;
+            Car.FuelVolume = fuel - 0.1f;
+            Assert.Equal(fuel - 0.1f * multiplier, Car.FuelVolume, 4);
+            Car.FuelVolume += 5;
+            Assert.Equal(Field<float>(Car, "maxFuelVolume"), Car.FuelVolume);
+            Assert.Equal(1f, HUDManager.instance.TargetFuelTankVolume);
+            Car.FuelVolume = -1;
+            Assert.Equal(0f, Car.FuelVolume);
         }
 
         private class Waiter : MonoBehaviour
@@ -114,6 +138,16 @@ namespace Game.Tests
             PlayerPrefs.SetFloat("LOT", PlayerPrefs.GetFloat("LOT") - 600);
             LoadGame();
             Assert.False(IsActive("OfflineEarningsScreen"));
+        }
+
+        [Fact]
+        public void OfflineEarningsStopGrowingAfterTheLongestAbsenceAndFollowTheUpgradeRate()
+        {
+            PlayerPrefs.SetInt("OBL", 4);
+            SaveLastOnlineTime(100000);
+            LoadGame();
+
+            Assert.Equal(new[] { "3456" }, Texts("OfflineEarningsText"));
         }
 
         [Theory]
