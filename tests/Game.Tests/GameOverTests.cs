@@ -50,10 +50,11 @@ namespace Game.Tests
 
             var oldManager = GameManager.instance;
             Click("SkipNewRank");
-            Host.Step(2);
+            Host.Step(3);
             Assert.True(Printed("[ads] interstitial"));
             Assert.NotSame(oldManager, GameManager.instance);
             Assert.Equal(Utilities.GameState.Menu, State);
+            Assert.Equal(1, UIManager.instance.GetComponent<Animator>().GetTriggerCount("Rank Notify"));
         }
 
         [Fact]
@@ -74,7 +75,9 @@ namespace Game.Tests
             Assert.Equal(240 + session + bonus - 250, PlayerPrefs.GetInt("PointsRest"));
             Assert.Equal(1, PlayerPrefs.GetInt("CurrentCar"));
 
+            int rest = PlayerPrefs.GetInt("PointsRest");
             RankManager.instance.UpdateRankInfo();
+            Assert.Equal(bonus + rest, RankManager.instance.BonusPoints);
             Assert.False(PlayerPrefs.HasKey("PointsRest"));
         }
 
@@ -106,6 +109,7 @@ namespace Game.Tests
             Assert.Equal(new[] { true, true, false, false, false }, Host.Buttons().Where(b => b.name == "SelectCar").Select(b => b.interactable));
             Assert.Equal(1.08f, rows[0].transform.localScale.x, 2);
             Assert.Equal(new[] { "13%" }, Texts("PercentText", rows[2]));
+            Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "LockIcon"));
 
             Click("SelectCar", 2);
             Assert.Equal(2, PlayerPrefs.GetInt("CurrentCar"));

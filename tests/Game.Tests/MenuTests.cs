@@ -17,25 +17,30 @@ namespace Game.Tests
             under.GetComponentsInChildren<Image>().First(i => i.name == name);
 
         [Fact]
-        public void AnAffordableUpgradeIsBoughtAndItsRateChangesTheTank()
+        public void AffordableUpgradesAreBoughtAndTheirRatesChangeTheTankAndTheFuelLoss()
         {
-            PlayerPrefs.SetInt("Currency", 250);
+            PlayerPrefs.SetInt("Currency", 200);
             PlayerPrefs.SetInt("SC", 3);
             LoadGame();
             Assert.Equal(new[] { "100<size=55>%", "200<size=55>%", "0<size=55>%", "100<size=55>%" }, Texts("PercentText"));
             Click("UpgradeFuelTank");
             Host.Wait(0.2f);
 
-            Assert.Equal(150, GameCurrencyManager.instance.CurrencyAmount);
+            Assert.Equal(100, GameCurrencyManager.instance.CurrencyAmount);
             Assert.Equal(1, PlayerPrefs.GetInt("FTL"));
             Assert.True(Printed("[audio] sound upgrade"));
             Assert.True(ImageNamed("PoofEffect", UpgradesManager.instance).color.a < 1f);
             Assert.Equal("103<size=55>%", Texts("PercentText")[0]);
             Assert.Equal("0.1K", Texts("PriceText")[0]);
+            Click("UpgradeFuelLoss");
+            Assert.Equal(0, GameCurrencyManager.instance.CurrencyAmount);
+            Assert.Equal(1, PlayerPrefs.GetInt("FLL"));
+            Assert.Equal("197<size=55>%", Texts("PercentText")[1]);
 
             Click("Play");
             Host.Step(2);
             Assert.Equal(1.03f, Field<float>(Car, "maxFuelVolume"), 3);
+            Assert.Equal(0.05f * 1.97f / 2f, Field<float>(Car, "currentFuelLossSpeed"), 4);
         }
 
         [Fact]
@@ -60,6 +65,7 @@ namespace Game.Tests
         public void OfflineEarningsAreCollectedPlainOrDoubledWithTheCountingEffect(string button, int coins)
         {
             SaveLastOnlineTime(600);
+            float lastOnline = PlayerPrefs.GetFloat("LOT");
             LoadGame();
             Assert.Equal(new[] { "60" }, Texts("OfflineEarningsText"));
             Assert.Equal(new[] { "120" }, Texts("DoubleEarningsText"));
@@ -73,11 +79,13 @@ namespace Game.Tests
             Assert.Equal(coins, GameCurrencyManager.instance.CurrencyAmount);
             Assert.False(IsActive("OfflineEarningsScreen"));
             Assert.False(IsActive("OfflineEarningsEffect"));
+            Assert.InRange(PlayerPrefs.GetFloat("LOT") - lastOnline, 599, 700);
         }
 
         [Fact]
-        public void TheDaysRewardIsClaimedOnceAndAddOneDayMakesTheNextClaimable()
+        public void TheDaysRewardIsClaimedOnceAndAddOneDayMakesTheNextClaimableAfterAWeekItStartsOver()
         {
+            PlayerPrefs.SetInt("DRC", 7);
             LoadGame();
             Click("DailyRewards");
             var tiles = UnityEngine.Object.FindObjectsOfType<RewardElement>();
@@ -125,6 +133,10 @@ namespace Game.Tests
             Assert.True(IsActive("JoystickUI"));
             Click("SoundOn");
             Assert.True(Printed("[audio] sound button_click"));
+            Click("Pause");
+            Click("Restart");
+            Click("ButtonsControl");
+            Assert.Equal((int)Utilities.ControlType.Buttons, PlayerPrefs.GetInt("ControlType"));
         }
 
         [Fact]
@@ -153,9 +165,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EscapeInTheMenuQuitsAndSavesThePrefs()
+        public void FocusLossInTheMenuDoesNotPauseAndEscapeThereQuitsAndSavesThePrefs()
         {
             LoadGame();
+            Host.Focus(false);
+            Assert.False(IsActive("PauseScreen"));
+            Assert.Equal(1f, Time.timeScale);
             Host.PressKey(KeyCode.Escape);
             Host.Step();
 
@@ -166,6 +181,7 @@ namespace Game.Tests
         [Fact]
         public void NoAdsIsUnpaidUntilAPurchaseCompletesThenTheButtonHidesAndNoInterstitialComes()
         {
+            PlayerPrefs.SetInt("CurrentRank", 5);
             LoadGame();
             Click("NoAds");
             Assert.True(Printed("[store] purchase io.voodoo.no.ads: not paid"));
@@ -179,13 +195,14 @@ namespace Game.Tests
             Assert.True(VoodooSauce.IsPremium());
             Assert.False(IsActive("NoAds"));
 
-            PlayerPrefs.SetInt("CurrentRank", 5);
+            var oldManager = GameManager.instance;
             Click("Play");
             Host.Step(2);
             Click("Pause");
             Click("Restart");
             Click("Continue");
-            Host.Step(3);
+            RunUntil(() => GameManager.instance != oldManager, 5);
+            Host.Step();
             Assert.False(Printed("[ads] interstitial"));
             Assert.False(IsActive("NoAds"));
         }
@@ -196,15 +213,18 @@ namespace Game.Tests
             LoadGame();
             Click("Leaderboards");
             Assert.Equal(new[] { "COMING SOON" }, Texts("ComingSoonText"));
+            Image icon = ImageNamed("RecordIcon", UIManager.instance);
+            icon.color = Color.red;
             Click("Record");
             Host.Wait(0.5f);
-            Assert.Equal(Color.white, ImageNamed("RecordIcon", UIManager.instance).color);
+            Assert.Equal(Color.white, icon.color);
         }
 
         [Fact]
-        public void TheFpsLabelShowsMillisecondsAndFrames()
+        public void TheFpsLabelShowsMillisecondsAndFramesAlsoWhilePaused()
         {
-            LoadGame();
+            StartRun();
+            Click("Pause");
             Host.Wait(5);
             Assert.Equal(new[] { "16.7 ms (60 fps)" }, Host.GuiLabels);
         }

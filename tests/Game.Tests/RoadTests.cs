@@ -15,18 +15,25 @@ namespace Game.Tests
             Spawn(prefabField, Car.transform.position.x, Car.transform.position.y + distance, index);
 
 
-        /// <summary>Drives one full circle round a donut placed to the car's right.</summary>
-        private static GameObject CircleADonut()
+        /// <summary>
+        /// Drives round a donut placed to the car's right: a full circle, or a part of one when
+        /// the turn is let go after turnSeconds.
+        /// </summary>
+        private static void CircleADonut(float turnSeconds = 0)
         {
             Host.Untouch();
             Host.Wait(1);
             Vector3 centre = Car.transform.position + Car.transform.right + Car.transform.up * 1.5f;
             GameObject donut = Spawn("donutPrefabs", centre.x, centre.y, 1);
-            int perfect = DonutController.perfectPassedDonuts;
+            int completed = DonutController.perfectPassedDonuts + DonutController.goodPassedDonuts;
             Host.Touch(1f);
-            RunUntil(() => DonutController.perfectPassedDonuts > perfect, 5);
+            if (turnSeconds > 0)
+            {
+                Host.Wait(turnSeconds);
+                Host.Untouch();
+            }
+            RunUntil(() => DonutController.perfectPassedDonuts + DonutController.goodPassedDonuts > completed, 5);
             donut.SetActive(false);
-            return donut;
         }
 
         [Fact]
@@ -51,6 +58,7 @@ namespace Game.Tests
             SpawnDollar(2.2f, 3);
             RunUntil(() => GameCurrencyManager.instance.CurrencyAmount == 20, 2);
             Assert.Equal(2, Game.Boosts.Boost.applyedBoostsCount);
+            RunUntil(() => !IsActive("MagnetField"), 6);
         }
 
         [Fact]
@@ -62,7 +70,13 @@ namespace Game.Tests
             Assert.Equal(1, DonutController.passedDonuts);
             Assert.Equal("+10\n<size=90>FUEL", Text("FuelAddEffect(Clone)").text);
             Assert.True(IsActive("FeverCell1") && !IsActive("FeverCell2"));
+            Assert.Equal(1.5f, Field<float>(Car, "currentSpeedMultiplier"));
 
+            CircleADonut(0.6f);
+            Assert.Equal(1, DonutController.goodPassedDonuts);
+            Assert.False(IsActive("FeverCell1"));
+
+            CircleADonut();
             CircleADonut();
             CircleADonut();
             Assert.True(IsActive("FeverCell3"));
@@ -87,8 +101,15 @@ namespace Game.Tests
             float firstY = firstBarrier.transform.position.y;
 
             RunUntil(() => firstBarrier.gameObject.activeSelf && firstBarrier.transform.position.y > firstY, 30);
+            Host.Wait(5);
+            Assert.NotEmpty(ObjectPool.instance.GetComponentsInChildren<Game.Boosts.Boost>());
+            Assert.NotEmpty(ObjectPool.instance.GetComponentsInChildren<DriftPointController>());
             float bottom = Camera.main.transform.position.y - 6;
             Assert.DoesNotContain(ObjectPool.instance.GetComponentsInChildren<DonutController>(), d => d.transform.position.y < bottom);
+
+            int withDollars = Enumerable.Range(0, 20).Count(i =>
+                Field<GameObject>(Spawn("barrierPrefab", 0, bottom - 10).GetComponent<BarrierController>(), "dollars").activeSelf);
+            Assert.InRange(withDollars, 5, 15);
         }
 
         [Fact]
@@ -113,6 +134,7 @@ namespace Game.Tests
         public void TheModeButtonsChooseInfiniteModeWithoutALevelEnd()
         {
             LoadGame();
+            Click("LevelingMode");
             Click("InfiniteMode");
             Assert.Equal(Color.black, Field<UnityEngine.UI.Image>(UIManager.instance, "infiniteModeImage").color);
             Assert.NotEqual(Color.black, Field<UnityEngine.UI.Image>(UIManager.instance, "levelingModeImage").color);

@@ -27,7 +27,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFirstRecordIsSetSilentlyAndTheAverageIsThatOfThePastRuns()
+        public void AFirstRecordIsSetSilentlyALowerScoreKeepsTheRecordAndTheAverageIsThatOfThePastRuns()
         {
             PlayerPrefs.SetInt("TotalScore", 11);
             PlayerPrefs.SetInt("ScoresCount", 3);
@@ -43,6 +43,12 @@ namespace Game.Tests
             Assert.True(ScoreManager.instance.WasAverageScoreBeaten);
             Assert.Equal(11 + ScoreManager.instance.Score, PlayerPrefs.GetInt("TotalScore"));
             Assert.Equal(4, PlayerPrefs.GetInt("ScoresCount"));
+
+            PlayerPrefs.SetInt("Highscore", 1000);
+            StartRun("InfiniteMode");
+            Click("Pause");
+            Click("Restart");
+            Assert.Equal(1000, PlayerPrefs.GetInt("Highscore"));
         }
 
         [Fact]
@@ -61,6 +67,27 @@ namespace Game.Tests
             Assert.Equal(1f, HUDManager.instance.TargetFuelTankVolume);
             Car.FuelVolume = -1;
             Assert.Equal(0f, Car.FuelVolume);
+        }
+
+        [Fact]
+        public void AKeyCallsEveryHandlerSubscribedToItUntilItUnsubscribes()
+        {
+            int first = 0, second = 0;
+            Action countFirst = () => first++, countSecond = () => second++;
+            LoadGame();
+            InputManager.instance.Subscribe(KeyCode.Space, countFirst);
+            InputManager.instance.Subscribe(KeyCode.Space, countSecond);
+            Host.PressKey(KeyCode.Space);
+            Host.Step();
+            Assert.Equal(GameState.Game, State);
+
+            InputManager.instance.Unsubscribe(KeyCode.Space, countFirst);
+            InputManager.instance.SimulateKeyPress(KeyCode.Space);
+            InputManager.instance.Unsubscribe(KeyCode.Space, countSecond);
+            InputManager.instance.SimulateKeyPress(KeyCode.Space);
+            Assert.Equal(1, first);
+            Assert.Equal(2, second);
+            Assert.Equal(1, GameManager.GameStartsCount);
         }
 
         private class Waiter : MonoBehaviour
@@ -93,17 +120,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AGoodDonutBreaksThePerfectComboAndDonutsDuringFeverModeDoNotCount()
+        public void PerfectDonutsDuringFeverModeDoNotCount()
         {
             int feverStarts = 0;
             StartRun("InfiniteMode");
             Game.FeverModeController.onFeverModeStart += () => feverStarts++;
-            Game.DonutController.onDonutComplete(true);
-            Game.DonutController.onDonutComplete(true);
-            Assert.True(IsActive("FeverCell2"));
-            Game.DonutController.onDonutComplete(false);
-            Assert.False(IsActive("FeverCell1"));
-
             for (int i = 0; i < 4; i++)
                 Game.DonutController.onDonutComplete(true);
             Assert.Equal(1, feverStarts);

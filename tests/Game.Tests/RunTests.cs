@@ -32,13 +32,14 @@ namespace Game.Tests
         [Fact]
         public void PlayStartsARunWithLevelTextControlsTutorialQuestAndLevelEnd()
         {
+            PlayerPrefs.SetInt("SC", 2);
             LoadGame();
             Click("Play");
             Host.Step(2);
 
             Assert.Equal(Utilities.GameState.Game, State);
             Assert.True(Car.gameObject.activeInHierarchy);
-            Assert.Equal(1, PlayerPrefs.GetInt("SC"));
+            Assert.Equal(3, PlayerPrefs.GetInt("SC"));
             Assert.Equal("LEVEL 1", Text("LevelStartEffect(Clone)").text);
             Assert.True(IsActive("ButtonsControlUI") && IsActive("Tutorial"));
             Assert.False(IsActive("JoystickUI"));
@@ -116,7 +117,11 @@ namespace Game.Tests
 
             RunUntil(() => HUDManager.instance.TargetFuelTankVolume < 0.2f);
             Host.Wait(0.2f);
-            Assert.True(Object.FindObjectsOfType<Image>().First(i => i.name == "FuelFill").color.r > 0.3f);
+            Image fill = Object.FindObjectsOfType<Image>().First(i => i.name == "FuelFill");
+            Assert.True(fill.color.r > 0.3f);
+            Car.FillTank();
+            Host.Step();
+            Assert.Equal(Color.black, fill.color);
 
             RunUntil(() => State == Utilities.GameState.GameOver);
             Assert.Equal(0f, Car.FuelVolume);
@@ -147,7 +152,9 @@ namespace Game.Tests
         {
             PlayerPrefs.SetInt("Highscore", 5);
             StartRun("InfiniteMode");
-            Host.Wait(3);
+            RunUntil(() => ScoreManager.instance.Score == 5, 3);
+            Assert.False(Printed("[audio] sound score_beat"));
+            Host.Wait(2);
 
             Assert.Equal((int)Car.transform.position.y, ScoreManager.instance.Score);
             Assert.Equal(ScoreManager.instance.Score + "m", Text("ScoreText").text);
