@@ -15,8 +15,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Each test is a fresh process on the stand-in: the start's scenes, its own empty PlayerPrefs file, and
-    /// the game's per-process statics back at their start values.
+    /// Each test is a fresh process on the stand-in: the start's scenes, its own empty PlayerPrefs
+    /// file, and the game's per-process statics back at their start values.
     /// </summary>
     public abstract class GameTest : IDisposable
     {
