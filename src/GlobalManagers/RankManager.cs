@@ -103,7 +103,7 @@ namespace GlobalManagers
 
             // Only one rank-up per call; the excess is kept in PointsRest and added on the next
             // call, rather than being applied to the new rank now.
-            if (CurrentRankPoints > NextRank.Settings.points)
+            if (CurrentRankPoints >= NextRank.Settings.points)
             {
                 int rankPointsRest = CurrentRankPoints - NextRank.Settings.points;
 

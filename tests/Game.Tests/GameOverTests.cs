@@ -79,6 +79,11 @@ namespace Game.Tests
             RankManager.instance.UpdateRankInfo();
             Assert.Equal(bonus + rest, RankManager.instance.BonusPoints);
             Assert.False(PlayerPrefs.HasKey("PointsRest"));
+
+            PlayerPrefs.SetInt("PointsRest", 500 - RankManager.instance.CurrentRankPoints - session - bonus);
+            RankManager.instance.UpdateRankInfo();
+            Assert.Equal(2, RankManager.instance.CurrentRankIndex);
+            Assert.Equal(0, PlayerPrefs.GetInt("PointsRest"));
         }
 
         [Fact]
