@@ -1,7 +1,8 @@
 // Stand-in for the VoodooSauce SDK (ads, billing, privacy, cohorts), which no registry serves.
 // Billing answers unpaid: Purchase reports a failure to the registered delegate, RestorePurchases
-// restores nothing, and IsPremium stays false until EnablePremium. A rewarded video is always
-// ready and reports it was watched; interstitials and cross promotion only print a line.
+// restores nothing, and IsPremium stays false until EnablePremium. A rewarded video is ready and
+// reports it was watched, unless the environment variable NO_REWARDED_VIDEO is 1; interstitials
+// and cross promotion only print a line.
 using System;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -49,12 +50,13 @@ public static class VoodooSauce
 
     public static string GetPlayerCohort() => "Tutorial";
 
-    public static bool IsRewardedVideoAvailable() => true;
+    public static bool IsRewardedVideoAvailable() => Environment.GetEnvironmentVariable("NO_REWARDED_VIDEO") != "1";
 
     public static void ShowRewardedVideo(Action<bool> onComplete)
     {
-        Debug.Log("[ads] rewarded video watched");
-        onComplete?.Invoke(true);
+        bool ready = IsRewardedVideoAvailable();
+        Debug.Log(ready ? "[ads] rewarded video watched" : "[ads] no rewarded video ready");
+        onComplete?.Invoke(ready);
     }
 
     public static void ShowInterstitial() => Debug.Log("[ads] interstitial");

@@ -232,7 +232,7 @@ namespace Scenes
                 .Set("doubleEarningsText", AddText("DoubleEarningsText", offline.transform));
             AddButton("Collect", offline.transform, () => eventsManager.RegisterEvent(UIEventType.CollectEarnings));
             Button collectDouble = AddButton("CollectDouble", offline.transform, offlineEarningsManager.RequestRewardedVideo);
-            CreateUI("AdButtonBlock", collectDouble.transform).AddComponent<ShowAdButtonBlock>();
+            AddImage("AdButtonBlock", collectDouble.transform).gameObject.AddComponent<ShowAdButtonBlock>();
             GameObject effect = Panel("OfflineEarningsEffect", root, false);
             ParticleSystem.MainModule effectParticles = effect.AddComponent<EffectSelfDestroyer>().GetComponent<ParticleSystem>().main;
             effectParticles.duration = 2f;

@@ -208,9 +208,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LeaderboardsAreComingSoonAndTheRecordIconKeepsItsColour()
+        public void LeaderboardsAreComingSoonTheRecordIconKeepsItsColourAndNoVideoBlocksCollectDouble()
         {
-            LoadGame();
+            SaveLastOnlineTime(600);
+            Environment.SetEnvironmentVariable("NO_REWARDED_VIDEO", "1");
+            try
+            {
+                LoadGame();
+                Assert.True(UnityEngine.Object.FindObjectOfType<ShowAdButtonBlock>().GetComponent<Image>().enabled);
+                Click("CollectDouble");
+                Host.Wait(3);
+                Assert.True(IsActive("OfflineEarningsScreen"));
+                Assert.Equal(0, GameCurrencyManager.instance.CurrencyAmount);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NO_REWARDED_VIDEO", null);
+            }
+            Click("Collect");
+            Host.Wait(3);
             Click("Leaderboards");
             Assert.Equal(new[] { "COMING SOON" }, Texts("ComingSoonText"));
             Image icon = ImageNamed("RecordIcon", UIManager.instance);
