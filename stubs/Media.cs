@@ -7,10 +7,8 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length { get; private set; }
-
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, length = (float)lengthSamples / frequency };
+            new AudioClip { name = name };
     }
 
     public class AudioSource : Behaviour
@@ -18,18 +16,12 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool mute;
-        public float volume = 1f;
-
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = clip != null;
             if (!mute && clip != null)
                 Debug.Log("[audio] " + (loop ? "music " : "play ") + clip.name);
         }
-
-        public void Stop() => isPlaying = false;
 
         public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);
 
@@ -75,7 +67,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => triggers[name] = GetTriggerCount(name) + 1;
         public void SetInteger(string name, int value) => integers[name] = value;
-        public int GetInteger(string name) => integers.TryGetValue(name, out int value) ? value : 0;
         public int GetTriggerCount(string name) => triggers.TryGetValue(name, out int count) ? count : 0;
     }
 }

@@ -15,12 +15,6 @@ namespace UnityEngine
         public float drag;
         public float angularDrag = 0.05f;
 
-        public Vector2 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
         /// <summary>Degrees about z; setting it turns the transform.</summary>
         public float rotation
         {
@@ -82,9 +76,7 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public static class Physics2D
@@ -121,7 +113,7 @@ namespace UnityEngine
                 if (trigger)
                     Engine.SendToObject(self.gameObject, "OnTrigger" + phase + "2D", other);
                 else
-                    Engine.SendToObject(self.gameObject, "OnCollision" + phase + "2D", new Collision2D { collider = other, otherCollider = self });
+                    Engine.SendToObject(self.gameObject, "OnCollision" + phase + "2D", new Collision2D { collider = other });
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's PlayerPrefs (UnityEngine): ints, floats and strings kept in memory and
+// Stand-in for Unity's PlayerPrefs (UnityEngine): ints and floats kept in memory and
 // written as JSON to the file the host names, by Save and by Application.Quit.
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +12,6 @@ namespace UnityEngine
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
             public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
-            public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
         private static Store store = new Store();
@@ -29,20 +28,16 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasKey(string key) => store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
+        public static bool HasKey(string key) => store.ints.ContainsKey(key) || store.floats.ContainsKey(key);
 
         public static void DeleteKey(string key)
         {
             store.ints.Remove(key);
             store.floats.Remove(key);
-            store.strings.Remove(key);
         }
-
-        public static void DeleteAll() => store = new Store();
 
         public static int GetInt(string key, int defaultValue = 0) => store.ints.TryGetValue(key, out int value) ? value : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => store.floats.TryGetValue(key, out float value) ? value : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => store.strings.TryGetValue(key, out string value) ? value : defaultValue;
 
         public static void SetInt(string key, int value)
         {
@@ -54,12 +49,6 @@ namespace UnityEngine
         {
             DeleteKey(key);
             store.floats[key] = value;
-        }
-
-        public static void SetString(string key, string value)
-        {
-            DeleteKey(key);
-            store.strings[key] = value;
         }
 
         public static void Save()

@@ -15,16 +15,12 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public class Renderer : Behaviour
     {
         [NonSerialized] internal bool wasVisible;
-
-        public bool isVisible => wasVisible;
 
         internal static void CheckVisibility()
         {
@@ -56,7 +52,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         /// <summary>The first active camera tagged MainCamera.</summary>

@@ -14,13 +14,11 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; } = Engine.FrameTime;
         public static float fixedDeltaTime => Engine.FrameTime;
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount => Engine.frameCount;
     }
 
     public static class Application
     {
         public static int targetFrameRate { get; set; }
-        public static bool isPlaying => true;
 
         /// <summary>Saves PlayerPrefs and tells the host that the application quit.</summary>
         public static void Quit()
@@ -50,7 +48,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
     }
 
@@ -85,7 +82,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Print(message?.ToString());
-        public static void LogWarning(object message) => Host.Print("[warning] " + message);
 
         public static void LogError(object message)
         {

@@ -22,7 +22,6 @@ namespace UnityEngine
         }
 
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
@@ -52,12 +51,6 @@ namespace UnityEngine
         {
             get { return Quaternion.Euler(0, 0, WorldAngle); }
             set { eulerAngles = value.eulerAngles; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return Quaternion.Euler(0, 0, localAngle); }
-            set { localAngle = value.angle; }
         }
 
         public Vector3 eulerAngles

@@ -73,8 +73,6 @@ namespace UnityEngine.Events
         private System.Collections.Generic.List<UnityAction> listeners = new System.Collections.Generic.List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke()
         {
@@ -129,11 +127,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Purchasing
 {
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { }
 
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown,
-    }
+    public enum PurchaseFailureReason { PaymentDeclined }
 }

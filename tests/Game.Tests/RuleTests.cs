@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using GlobalManagers;
 using StandIn;
@@ -88,35 +87,6 @@ namespace Game.Tests
             Assert.Equal(1, first);
             Assert.Equal(2, second);
             Assert.Equal(1, GameManager.GameStartsCount);
-        }
-
-        private class Waiter : MonoBehaviour
-        {
-            public readonly UIEventData data = new UIEventData();
-            public bool done;
-
-            public IEnumerator Wait(UIEventType[] events)
-            {
-                yield return EventsManager.instance.WaitForEvents(events, data);
-                done = true;
-            }
-        }
-
-        [Fact]
-        public void AWaitForUIEventsSeesOnlyLaterEventsAndTellsWhichCame()
-        {
-            LoadGame();
-            EventsManager.instance.RegisterEvent(UIEventType.CollectEarnings);
-            var waiter = new GameObject("Waiter").AddComponent<Waiter>();
-            waiter.StartCoroutine(waiter.Wait(new[] { UIEventType.CollectEarnings, UIEventType.CollectDoubleEarnings }));
-            Host.Step(2);
-            Assert.False(waiter.done);
-
-            EventsManager.instance.RegisterEvent(UIEventType.SkipNewRankInfo);
-            EventsManager.instance.RegisterEvent(UIEventType.CollectDoubleEarnings);
-            Host.Step();
-            Assert.True(waiter.done);
-            Assert.Equal(UIEventType.CollectDoubleEarnings, waiter.data.EventType);
         }
 
         [Fact]

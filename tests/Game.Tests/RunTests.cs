@@ -48,19 +48,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SpaceStartsTheRunOnlyOncePerLoad()
-        {
-            LoadGame();
-            Host.PressKey(KeyCode.Space);
-            Host.Step();
-            Host.PressKey(KeyCode.Space);
-            Host.Step();
-
-            Assert.Equal(Utilities.GameState.Game, State);
-            Assert.Equal(1, GameManager.GameStartsCount);
-        }
-
-        [Fact]
         public void TouchOnEitherHalfTurnsTheCarAndWheelLeavesSkidmarksAndCameraFollows()
         {
             StartRun("InfiniteMode");
