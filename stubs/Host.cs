@@ -110,8 +110,23 @@ namespace StandIn
         public static void Focus(bool hasFocus) => Engine.BroadcastToAll("OnApplicationFocus", hasFocus);
         public static void Pause(bool isPaused) => Engine.BroadcastToAll("OnApplicationPause", isPaused);
 
-        /// <summary>Active buttons in creation order; the host's name for each is its object's name.</summary>
-        public static Button[] Buttons() => UnityEngine.Object.FindObjectsOfType<Button>();
+        /// <summary>
+        /// Active buttons that a click reaches (no canvas group above lets clicks through), in creation
+        /// order; the host's name for each is its object's name.
+        /// </summary>
+        public static Button[] Buttons() =>
+            UnityEngine.Object.FindObjectsOfType<Button>().Where(b => !AnyGroupAbove(b, g => !g.blocksRaycasts)).ToArray();
+
+        /// <summary>Whether a player sees the UI object: no canvas group above it is faded out.</summary>
+        public static bool OnScreen(Component component) => !AnyGroupAbove(component, g => g.alpha <= 0f);
+
+        private static bool AnyGroupAbove(Component component, Func<CanvasGroup, bool> condition)
+        {
+            for (Transform t = component.transform; t != null; t = t.parent)
+                if (t.GetComponent<CanvasGroup>() is CanvasGroup group && condition(group))
+                    return true;
+            return false;
+        }
 
         /// <summary>
         /// Clicks the n-th active Button of that name (when interactable), or else the GUI button

@@ -1,7 +1,17 @@
 // Stand-in for Unity UI (UnityEngine.UI) and TextMeshPro (TMPro): graphics that keep their values,
-// Button with onClick, Slider and Scrollbar. Nothing is drawn; the host prints what is active.
+// Button with onClick, Slider and Scrollbar, and the CanvasGroup that an animator fades. Nothing is
+// drawn; the host prints what is active and not under a faded group.
 using UnityEngine;
 using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool blocksRaycasts = true;
+    }
+}
 
 namespace UnityEngine.UI
 {

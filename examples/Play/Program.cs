@@ -89,10 +89,10 @@ public static class Program
                 .Select(t => t.name.Replace("(Clone)", "") + (t.GetComponentsInChildren<DollarController>().Length > 0 ? "+$" : "") + " at " + t.position)));
         }
         Console.WriteLine("texts: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>()
-            .Where(t => t.enabled).Select(t => $"{t.name} \"{t.text.Replace("\n", "\\n")}\"")));
+            .Where(t => t.enabled && Host.OnScreen(t)).Select(t => $"{t.name} \"{t.text.Replace("\n", "\\n")}\"")));
         Console.WriteLine("images: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Image>()
-            .Where(i => i.enabled && i.sprite != null).Select(i => i.sprite.name == i.name ? i.name : $"{i.name}({i.sprite.name})")));
-        Console.WriteLine("sliders: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<Slider>().Select(s => $"{s.name} {s.value:0.00}")));
+            .Where(i => i.enabled && i.sprite != null && Host.OnScreen(i)).Select(i => i.sprite.name == i.name ? i.name : $"{i.name}({i.sprite.name})")));
+        Console.WriteLine("sliders: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<Slider>().Where(Host.OnScreen).Select(s => $"{s.name} {s.value:0.00}")));
         Console.WriteLine("buttons: " + string.Join(", ", Host.Buttons().Select(b => b.interactable ? b.name : b.name + " (off)")));
         foreach (Animator animator in UnityEngine.Object.FindObjectsOfType<Animator>())
             Console.WriteLine($"animator {animator.name}: " + string.Join(", ", animator.integers.Select(i => $"{i.Key}={i.Value}")

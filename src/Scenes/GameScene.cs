@@ -175,18 +175,19 @@ namespace Scenes
                 .Set("motivationalTexts", new[] { "Great drive!", "Keep pushing!", "So close!" })
                 .Set("levelStartEffectController", TextEffect(prefabs, "LevelStartEffect"));
 
-            // Menu
+            // Menu, with the screens it opens
             Transform menu = Panel("Menu", root).transform;
+            CanvasGroup menuScreen = menu.gameObject.AddComponent<CanvasGroup>();
             ui.Set("highscoreText", AddText("HighscoreText", menu, "BEST: ")).Set("currencyText", AddText("CurrencyText", menu))
                 .Set("logoCarImage", AddImage("LogoCar", menu));
             AddButton("Play", menu, () => inputManager.SimulateKeyPress(KeyCode.Space));
-            ui.Set("levelingModeImage", AddButton("LevelingMode", menu, () => ui.SelectGameMode(0)).GetComponent<Image>())
-                .Set("infiniteModeImage", AddButton("InfiniteMode", menu, () => ui.SelectGameMode(1)).GetComponent<Image>());
+            ui.Set("levelingModeImage", AddButton("LevelingMode", menu, () => ui.SelectGameMode(0)).GetComponent<Image>().Set("color", Color.black))
+                .Set("infiniteModeImage", AddButton("InfiniteMode", menu, () => ui.SelectGameMode(1)).GetComponent<Image>().Set("color", new Color(0.52f, 0.52f, 0.52f, 1)));
             ui.Set("noAdsButton", AddButton("NoAds", menu, ui.OnNoAdsButtonClick).gameObject)
                 .Set("restorePurchaseButton", AddButton("RestorePurchases", menu, ui.OnRestorePurchasesButtonClick).gameObject)
                 .Set("privacyPolicySettingsButton", AddButton("Privacy", menu, ui.OnPrivacyPolicySettingsButtonClick).gameObject);
             AddButton("Leaderboards", menu, ui.ShowLeaderboards);
-            GameObject comingSoon = Panel("ComingSoonPanel", root, false);
+            GameObject comingSoon = Panel("ComingSoonPanel", menu, false);
             AddText("ComingSoonText", comingSoon.transform, "COMING SOON");
             AddButton("ComingSoonClose", comingSoon.transform, () => comingSoon.SetActive(false));
             ui.Set("coomingSoonPanel", comingSoon);
@@ -196,7 +197,7 @@ namespace Scenes
                 .Set("recordingColorGradient", new Gradient { colorKeys = new[] { new GradientColorKey(Color.red, 0), new GradientColorKey(Color.white, 1) } })
                 .Set("cicleTime", 1f);
 
-            GameObject settings = Panel("SettingsPanel", root, false);
+            GameObject settings = Panel("SettingsPanel", menu, false);
             Transform settingsPanel = settings.transform;
             ui.Set("turnOffSoundButton", AddButton("SoundOff", settingsPanel, ui.Mute).gameObject)
                 .Set("turnOnSoundButton", AddButton("SoundOn", settingsPanel, ui.UnMute).gameObject);
@@ -210,12 +211,17 @@ namespace Scenes
             AddButton("Settings", menu, () => settings.SetActive(true), () => (VibrationManager.CanVibrate ? vibrationOff : vibrationOn).SetActive(true));
 
             BuildUpgrades(menu);
-            BuildRanksScreen(root, menu, prefabs, ui);
-            BuildQuestsScreen(root, menu, prefabs, ui);
-            BuildDailyRewards(root, menu, prefabs, ui, dailyRewardsManager);
+            BuildRanksScreen(menu, prefabs, ui);
+            BuildQuestsScreen(menu, prefabs, ui);
+            BuildDailyRewards(menu, prefabs, ui, dailyRewardsManager);
 
             // Run
-            BuildHud(root, prefabs, inputManager);
+            CanvasGroup hudScreen = BuildHud(root, prefabs, inputManager);
+            // The canvas' animator controller: Menu State 0 shows the menu, 1 (the run) the HUD, 2 (game over) neither.
+            var animator = canvas.GetComponent<Animator>();
+            animator.AddScreenState(AnimatorKeys.MenuState, 0, menuScreen);
+            animator.AddScreenState(AnimatorKeys.MenuState, 1, hudScreen);
+            animator.AddScreenState(AnimatorKeys.MenuState, 2);
             GameObject buttonsUI = Panel("ButtonsControlUI", root, false);
             CreateUI("SteeringWheel", buttonsUI.transform).AddComponent<SteeringWheelController>().Set("maxAngle", 90f);
             ui.Set("buttonsControlTypeUI", buttonsUI);
@@ -294,9 +300,9 @@ namespace Scenes
             }
         }
 
-        private static void BuildRanksScreen(Transform root, Transform menu, Transform prefabs, UIManager ui)
+        private static void BuildRanksScreen(Transform menu, Transform prefabs, UIManager ui)
         {
-            GameObject screen = Panel("RanksScreen", root, false);
+            GameObject screen = Panel("RanksScreen", menu, false);
             Button close = AddButton("RanksClose", screen.transform, () => screen.SetActive(false));
 
             GameObject row = CreateUI("RankRow", prefabs);
@@ -314,9 +320,9 @@ namespace Scenes
             AddButton("Ranks", menu, () => screen.SetActive(true), ui.OnRanksButtonClick);
         }
 
-        private static void BuildQuestsScreen(Transform root, Transform menu, Transform prefabs, UIManager ui)
+        private static void BuildQuestsScreen(Transform menu, Transform prefabs, UIManager ui)
         {
-            GameObject screen = Panel("QuestsScreen", root, false);
+            GameObject screen = Panel("QuestsScreen", menu, false);
             AddButton("QuestsClose", screen.transform, () => screen.SetActive(false));
 
             Transform row = CreateUI("QuestRow", prefabs).transform;
@@ -334,15 +340,15 @@ namespace Scenes
             AddButton("Quests", menu, () => screen.SetActive(true), ui.OnQuestButtonClick);
         }
 
-        private static void BuildDailyRewards(Transform root, Transform menu, Transform prefabs, UIManager ui, DailyRewardsManager manager)
+        private static void BuildDailyRewards(Transform menu, Transform prefabs, UIManager ui, DailyRewardsManager manager)
         {
-            GameObject panel = Panel("DailyRewardsPanel", root, false);
+            GameObject panel = Panel("DailyRewardsPanel", menu, false);
             AddButton("Claim", panel.transform, manager.ClaimReward);
             AddButton("AddOneDay", panel.transform, ui.OnOneDayAddButtonClick);
             AddButton("DailyRewardsClose", panel.transform, () => panel.SetActive(false));
             AddButton("DailyRewards", menu, () => panel.SetActive(true));
 
-            GameObject infoPanel = Panel("RewardInfoPanel", root, false);
+            GameObject infoPanel = Panel("RewardInfoPanel", menu, false);
             var info = infoPanel.AddComponent<RewardInfoPanel>().Set("singleRewardImage", AddImage("SingleRewardImage", infoPanel.transform, false))
                 .Set("multipleRewardImage", AddImage("MultipleRewardImage", infoPanel.transform, false))
                 .Set("amountText", AddText("RewardAmountText", infoPanel.transform));
@@ -362,7 +368,7 @@ namespace Scenes
                 .Set("rewardsParent", (RectTransform)CreateUI("RewardsList", panel.transform).transform).Set("rewardInfoPanel", info);
         }
 
-        private static void BuildHud(Transform root, Transform prefabs, InputManager inputManager)
+        private static CanvasGroup BuildHud(Transform root, Transform prefabs, InputManager inputManager)
         {
             GameObject hudObject = CreateUI("HUD", root);
             Transform hud = hudObject.transform;
@@ -381,6 +387,7 @@ namespace Scenes
                 .Set("feverModeBG", Panel("FeverModeBG", hud, false)).Set("feverInfoCells", feverCells);
             hudObject.AddComponent<CurrencyMultiplierTextEffect>().Set("multiplierText", AddText("MultiplierText", hud, "x2", false).gameObject);
             AddButton("Pause", hud, () => inputManager.SimulateKeyPress(KeyCode.Escape));
+            return hudObject.AddComponent<CanvasGroup>();
         }
 
         private static void BuildJoystick(Transform root, UIManager ui)

@@ -27,6 +27,7 @@ namespace Game.Tests
             EndRun();
             Assert.True(IsActive("SessionEarningsPopup"));
             Assert.False(IsActive("RankInfoScreen"));
+            Assert.DoesNotContain(Host.Buttons(), b => b.name == "Pause" || b.name == "Play");
 
             Click("Continue");
             Host.Wait(1.5f);
@@ -55,6 +56,7 @@ namespace Game.Tests
             Assert.NotSame(oldManager, GameManager.instance);
             Assert.Equal(Utilities.GameState.Menu, State);
             Assert.Equal(1, UIManager.instance.GetComponent<Animator>().GetTriggerCount("Rank Notify"));
+            Click("Play");
         }
 
         [Fact]

@@ -125,16 +125,15 @@ namespace Game.Tests
 
             Host.Lines.Clear();
             LoadGame();
-            Click("Settings");
             Click("Play");
             Host.Wait(1);
             Assert.DoesNotContain(Host.Lines, l => l.StartsWith("[audio]"));
-            Assert.True(IsActive("SoundOn"));
             Assert.True(IsActive("JoystickUI"));
+            LoadGame();
+            Click("Settings");
+            Assert.True(IsActive("SoundOn"));
             Click("SoundOn");
             Assert.True(Printed("[audio] sound button_click"));
-            Click("Pause");
-            Click("Restart");
             Click("ButtonsControl");
             Assert.Equal((int)Utilities.ControlType.Buttons, PlayerPrefs.GetInt("ControlType"));
         }

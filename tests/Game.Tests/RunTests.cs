@@ -27,6 +27,9 @@ namespace Game.Tests
             Assert.Equal("car_0", Field<Image>(UIManager.instance, "logoCarImage").sprite.name);
             Assert.Equal(1, UIManager.instance.GetComponent<Animator>().GetTriggerCount("Quest Notify"));
             Assert.Contains(Host.Lines, line => line.StartsWith("[audio] music gameplay_track"));
+            Assert.Equal(Color.black, Field<Image>(UIManager.instance, "levelingModeImage").color);
+            Assert.Equal(new Color(0.52f, 0.52f, 0.52f, 1), Field<Image>(UIManager.instance, "infiniteModeImage").color);
+            Assert.False(Host.Click("Pause"));
         }
 
         [Fact]
@@ -45,6 +48,8 @@ namespace Game.Tests
             Assert.False(IsActive("JoystickUI"));
             Assert.Equal("Collect dollars 0/10", Text("QuestText").text);
             Assert.Equal(150f, Object.FindObjectOfType<LevelEndManager>().transform.position.y);
+            Assert.False(Host.Click("Settings"));
+            Assert.Contains(Host.Buttons(), b => b.name == "Pause");
         }
 
         [Fact]
