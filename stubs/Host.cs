@@ -111,7 +111,7 @@ namespace StandIn
         public static void Pause(bool isPaused) => Engine.BroadcastToAll("OnApplicationPause", isPaused);
 
         /// <summary>
-        /// Active buttons that a click reaches (no canvas group above lets clicks through), in creation
+        /// Active buttons that a click reaches (not under a canvas group that lets clicks through), in creation
         /// order; the host's name for each is its object's name.
         /// </summary>
         public static Button[] Buttons() =>
