@@ -111,8 +111,8 @@ namespace StandIn
         public static void Pause(bool isPaused) => Engine.BroadcastToAll("OnApplicationPause", isPaused);
 
         /// <summary>
-        /// Active buttons that a click reaches (not under a canvas group that lets clicks through), in creation
-        /// order; the host's name for each is its object's name.
+        /// Active buttons that a click reaches (not under a canvas group that lets clicks through), in
+        /// creation order; the host's name for each is its object's name.
         /// </summary>
         public static Button[] Buttons() =>
             UnityEngine.Object.FindObjectsOfType<Button>().Where(b => !AnyGroupAbove(b, g => !g.blocksRaycasts)).ToArray();
