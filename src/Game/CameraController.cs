@@ -44,7 +44,7 @@ namespace Game
         {
             // The target only ever moves up, so the camera never follows the car downward. Its x
             // and z keep their starting values.
-            if (thisTransform.position.y < carTransform.position.y + yOffset)
+            if (targetPosition.y < carTransform.position.y + yOffset)
                 targetPosition = new Vector3(targetPosition.x, carTransform.position.y + yOffset, targetPosition.z);
 
             // Mathf.Lerp clamps moveLerpSpeed * Time.deltaTime to 1, so a large value snaps

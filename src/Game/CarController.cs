@@ -436,9 +436,10 @@ namespace Game
             SetParticleSystemsActiveState(simpleTrailEffect, !isPerfect);
 
             currentSpeedMultiplier = isPerfect ? perfectSpeedMultiplier : goodSpeedMultiplier;
-            // Coroutines are never cancelled, so an earlier one can reset a multiplier set by a
-            // later donut.
-            StartCoroutine(SpeedMultiplierResetCoroutine());
+            // Started and stopped by name, so a later donut restarts the reset instead of an
+            // earlier one cutting its multiplier short.
+            StopCoroutine("SpeedMultiplierResetCoroutine");
+            StartCoroutine("SpeedMultiplierResetCoroutine");
         }
 
         // Changes steering speed according to the donut scale

@@ -83,6 +83,7 @@ namespace GlobalManagers
             FeverModeController.onFeverModePreEnd = null;
             FeverModeController.onFeverModeEnd = null;
             FeverModeController.onPerfectComboUpdate = null;
+            ScriptableObjects.Quest.onQuestCompletionUpdate = null;
 
             // Requires InputManager to have run its Awake first, or instance is still null here.
             InputManager.instance.Subscribe(KeyCode.Escape, QuitApplication);

@@ -122,9 +122,8 @@ namespace UI
             float angle = Mathf.Atan2(joystickDirection.y, joystickDirection.x) * Mathf.Rad2Deg;
             // Rotates the knob to face its offset, e.g. straight up gives 90 degrees.
             foregroundRectTransform.eulerAngles = Vector3.forward * angle;
-            // Unit vector sent to listeners; a zero offset divides by zero and gives NaN
-            // components.
-            deltaAnchoredPosition = deltaPosition / deltaPosition.magnitude;
+            // Unit vector sent to listeners; a zero offset sends zero, as a release does.
+            deltaAnchoredPosition = deltaPosition.normalized;
         }
 
         /// <summary>

@@ -24,9 +24,12 @@ namespace UI
                 amountText.text = reward.Amount.ToString();
                 multipleRewardImage.enabled = true;
                 multipleRewardImage.sprite = reward.Sprite;
+                singleRewardImage.enabled = false;
             }
             else
             {
+                amountText.text = string.Empty;
+                multipleRewardImage.enabled = false;
                 singleRewardImage.enabled = true;
                 singleRewardImage.sprite = reward.Sprite;
             }

@@ -553,9 +553,9 @@ namespace UI
                 GlobalManagers.VoodooSauceManager.HideCrossPromo();
             }
 
-            // The new-rank screen is shown only if the filled total exactly equals the current
-            // rank's threshold after the update, or if the last rank has now been reached.
-            if (nextRankPoints != GlobalManagers.RankManager.instance.CurrentRank.Settings.points && !GlobalManagers.RankManager.instance.IsLastRank)
+            // The new-rank screen is shown only if the filled total exactly equals the threshold
+            // captured before the update, or if the last rank has now been reached.
+            if (nextRankPoints != nextRankMaxPoints && !GlobalManagers.RankManager.instance.IsLastRank)
             {
                 yield break;
             }

@@ -56,6 +56,7 @@ namespace Game.Tests
             Assert.NotSame(oldManager, GameManager.instance);
             Assert.Equal(Utilities.GameState.Menu, State);
             Assert.Equal(1, UIManager.instance.GetComponent<Animator>().GetTriggerCount("Rank Notify"));
+            Assert.Single(ScriptableObjects.Quest.onQuestCompletionUpdate.GetInvocationList());
             Click("Play");
         }
 
@@ -86,6 +87,25 @@ namespace Game.Tests
             RankManager.instance.UpdateRankInfo();
             Assert.Equal(2, RankManager.instance.CurrentRankIndex);
             Assert.Equal(0, PlayerPrefs.GetInt("PointsRest"));
+        }
+
+        [Fact]
+        public void ARunEndingOnTheCurrentRanksOwnPointsShowsNoNewRank()
+        {
+            PlayerPrefs.SetInt("CurrentRank", 1);
+            StartRun("InfiniteMode");
+            Host.Wait(3);
+            EndRun();
+            PlayerPrefs.SetInt("PointsRest", 250 - RankManager.MetersPoints - RankManager.PassedDonutsPoints - RankManager.BoostsPoints);
+            Click("Continue");
+            Host.Wait(6.5f);
+            Assert.Equal("250/500", Text("CurrentRankInfo").text);
+            int coins = GameCurrencyManager.instance.CurrencyAmount;
+
+            Click("SkipRankInfo");
+            Host.Step(2);
+            Assert.False(Printed("[audio] sound new_rank"));
+            Assert.Equal(coins, PlayerPrefs.GetInt("Currency"));
         }
 
         [Fact]

@@ -107,6 +107,13 @@ namespace Game.Tests
             Assert.False(ImageNamed("Lock", UnityEngine.Object.FindObjectsOfType<RewardElement>()[1]).enabled);
             Click("Claim");
             Assert.Equal(300, GameCurrencyManager.instance.CurrencyAmount);
+
+            Click("AddOneDay");
+            Field<Utilities.Reward[]>(DailyRewardsManager.instance, "rewards")[2].Amount = 0;
+            Click("Claim");
+            var panel = Field<RewardInfoPanel>(DailyRewardsManager.instance, "rewardInfoPanel");
+            Assert.True(ImageNamed("SingleRewardImage", panel).enabled && !ImageNamed("MultipleRewardImage", panel).enabled);
+            Assert.Equal(new[] { "" }, Texts("RewardAmountText"));
         }
 
         [Fact]
