@@ -290,7 +290,7 @@ namespace Game
 
             // Either side gives the same driftForce because the axis appears twice in it. Only the
             // sign of sidewaysProjection changes, and Abs removes that.
-            Vector2 steeringRight = (Vector2)(Quaternion.AngleAxis(fwdOffset, Vector3.forward) * localVelocityDirection);
+            Vector2 steeringRight = Quaternion.AngleAxis(fwdOffset, Vector3.forward) * localVelocityDirection;
 
             // Calculating sideway projection to determine if we are drifting now
             float sidewaysProjection = Vector2.Dot(thisRigidbody2D.velocity, thisRigidbody2D.GetRelativeVector(steeringRight.normalized));

@@ -35,7 +35,7 @@ namespace UI
 
             // Scrolls toward the current quest, e.g. quest 3 of 10 gives 0.7, where 1 is the top
             // of a vertical scrollbar.
-            StartCoroutine(SetScrollValueCoroutine(1.0f - ((float)QuestsManager.instance.CurrentQuestId / (float)questsSetting.Count)));
+            StartCoroutine(SetScrollValueCoroutine(1.0f - ((float)QuestsManager.instance.CurrentQuestId / questsSetting.Count)));
         }
 
         IEnumerator SetScrollValueCoroutine(float value)

@@ -44,7 +44,7 @@ namespace UI
             }
 
             // Aims the scroll at the selected car, e.g. index 5 of 25 rows gives 1 - 4/25 = 0.84.
-            StartCoroutine(SetScrollValueCoroutine(1.0f - (((float)RankManager.instance.SelectedCarIndex - 1f) / (float)rankElements.Count)));
+            StartCoroutine(SetScrollValueCoroutine(1.0f - ((RankManager.instance.SelectedCarIndex - 1f) / rankElements.Count)));
         }
 
         IEnumerator SetScrollValueCoroutine(float value)
