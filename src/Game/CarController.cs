@@ -445,11 +445,11 @@ namespace Game
         // Changes steering speed according to the donut scale
         private void SetSteeringSpeedByDonutSize(GameObject donut)
         {
-            DonutController dontutController = donut.GetComponent<DonutController>();
+            DonutController donutController = donut.GetComponent<DonutController>();
 
             // Example: BulbScale 2.128 gives 5.5, and 0.532 gives 8. Smaller donuts steer harder.
             // The trigger object must carry a DonutController.
-            steeringSpeed = 5.5f + ((2.128f - dontutController.BulbScale) / 1.596f * 2.5f);
+            steeringSpeed = 5.5f + ((2.128f - donutController.BulbScale) / 1.596f * 2.5f);
 
             // The floor of 5 is reached from a BulbScale of about 2.447 upward.
             if (steeringSpeed < 5f)

@@ -35,7 +35,7 @@ namespace GlobalManagers
             }
         }
 
-        void PLayMenuMusic()
+        void PlayMenuMusic()
         {
             AudioManager.instance.PlayMusic(menuTrack);
         }

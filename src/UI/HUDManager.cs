@@ -85,7 +85,7 @@ namespace UI
             currencyText.text = amount.ToString();
         }
 
-        private void OnScoreChange(int value, int diference)
+        private void OnScoreChange(int value, int difference)
         {
             scoreText.text = value + "m";
         }

@@ -42,8 +42,8 @@ namespace UI
             {
                 // spawnArea packs x as min/max x and y as z/w, per the field comment.
                 Vector3 spawnPosition = new Vector3(Random.Range(spawnArea.x, spawnArea.y), Random.Range(spawnArea.z, spawnArea.w), 0.0f);
-                var newP = Instantiate(particlePrefab, spawnPosition, Quaternion.identity, thisRectTransform).GetComponent<RectTransform>();
-                newP.anchoredPosition = spawnPosition;
+                var newParticle = Instantiate(particlePrefab, spawnPosition, Quaternion.identity, thisRectTransform).GetComponent<RectTransform>();
+                newParticle.anchoredPosition = spawnPosition;
 
                 yield return null;
             }

@@ -34,9 +34,9 @@ namespace UI
                     currentTime -= cicleTime;
                 }
 
-                float gradient = currentTime / cicleTime;
+                float gradientTime = currentTime / cicleTime;
 
-                color = recordingColorGradient.Evaluate(gradient);
+                color = recordingColorGradient.Evaluate(gradientTime);
                 iconImage.color = color;
 
                 currentTime += Time.deltaTime;

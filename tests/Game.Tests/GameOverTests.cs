@@ -55,7 +55,7 @@ namespace Game.Tests
             Assert.True(Printed("[ads] interstitial"));
             Assert.NotSame(oldManager, GameManager.instance);
             Assert.Equal(Utilities.GameState.Menu, State);
-            Assert.Equal(1, UIManager.instance.GetComponent<Animator>().GetTriggerCount("Rank Notify"));
+            Assert.Equal(1, UIManager.instance.GetComponent<Animator>().GetTriggerCount(Utilities.AnimatorKeys.RankNotify));
             Assert.Single(ScriptableObjects.Quest.onQuestCompletionUpdate.GetInvocationList());
             Click("Play");
         }
@@ -171,14 +171,14 @@ namespace Game.Tests
             Assert.Equal(50, RankManager.QuestCompletedPoints);
 
             LoadGame();
-            Assert.Equal(1, UIManager.instance.GetComponent<Animator>().GetTriggerCount("Quest Notify"));
+            Assert.Equal(1, UIManager.instance.GetComponent<Animator>().GetTriggerCount(Utilities.AnimatorKeys.QuestNotify));
             Click("Quests");
             Host.Step(2);
             Assert.Equal("50", Text("RewardAmountText").text);
             Assert.Equal(new[] { "", "Pick up fuel canisters", "", "", "", "" }, Texts("QuestActionText"));
             Assert.Equal("0/3", Texts("QuestInfoText")[1]);
             Assert.Equal(1f - 1f / 6f, Object.FindObjectsOfType<Scrollbar>().Single().value, 3);
-            Assert.Equal(2, UIManager.instance.GetComponent<Animator>().GetTriggerCount("Quest Notify"));
+            Assert.Equal(2, UIManager.instance.GetComponent<Animator>().GetTriggerCount(Utilities.AnimatorKeys.QuestNotify));
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Game.Tests
             Assert.Equal("BEST: 42m", Text("HighscoreText").text);
             Assert.Equal("300", Text("CurrencyText").text);
             Assert.Equal("car_0", Field<Image>(UIManager.instance, "logoCarImage").sprite.name);
-            Assert.Equal(1, UIManager.instance.GetComponent<Animator>().GetTriggerCount("Quest Notify"));
+            Assert.Equal(1, UIManager.instance.GetComponent<Animator>().GetTriggerCount(Utilities.AnimatorKeys.QuestNotify));
             Assert.Contains(Host.Lines, line => line.StartsWith("[audio] music gameplay_track"));
             Assert.Equal(Color.black, Field<Image>(UIManager.instance, "levelingModeImage").color);
             Assert.Equal(new Color(0.52f, 0.52f, 0.52f, 1), Field<Image>(UIManager.instance, "infiniteModeImage").color);
